@@ -409,10 +409,12 @@ namespace LexwareTool {
                                     
                                     //Prüfen ob aus dem vorherigen Element das neue entsteht
                                     if (prefelement.Element("metadaten").Element("bezeichnungLuG").Attribute("kombifeld").Value == strKomb &&
-                                        prefelement.Element("metadaten").Element("bezeichnungLuG").Value == "Gueltig_ab")
+                                        prefelement.Element("metadaten").Element("bezeichnungLuG").Value == "Gueltig_ab" &&
+                                        zeile[k].Trim() != "")
                                     {
                                         // When the preceding record belongs to the same combined
-                                        // field and is labelled "Gueltig_ab", it receives the
+                                        // field and is labelled "Gueltig_ab" and the value is not
+                                        // empty, it receives the
                                         // first billing month under the same datensatzid as the
                                         // value just added. A validity date therefore exists
                                         // exactly for the rows that have a value in this field.
