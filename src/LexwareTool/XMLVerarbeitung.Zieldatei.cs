@@ -70,12 +70,8 @@ namespace LexwareTool
             try
             {
                 XElement datenXMLTree = XElement.Load(Globals.strDatenDir + "\\xmldaten.xml");
-                ArrayList alZeilen = erstelleImportdatei(datenXMLTree, "LuG", ErmittleSchnittstellenversionsnummer("LuG"), Beraternummer, Mandantennummer);
-                if (alZeilen != null)
-                {
-                    alZeilen.Insert(alZeilen.IndexOf("[Satzbeschreibung]"), "ErsterAbzurechnenderMonat=" + ersteAbrechnung.ToString("MM/yyyy", CultureInfo.InvariantCulture));
-                }
-                return alZeilen;
+                return erstelleImportdatei(datenXMLTree, "LuG", ErmittleSchnittstellenversionsnummer("LuG"), Beraternummer, Mandantennummer,
+                                           "ErsterAbzurechnenderMonat=" + ersteAbrechnung.ToString("MM/yyyy", CultureInfo.InvariantCulture));
             }
             catch (Exception e)
             {
@@ -85,8 +81,8 @@ namespace LexwareTool
             }
         }
 
-        // Kopf, Satzbeschreibungen und Stammdaten; null, wenn keine Satzbeschreibung ermittelt werden konnte
-        private ArrayList erstelleImportdatei(XElement datenXMLTree, string strSoftware, string strVersion, int Beraternummer, int Mandantennummer)
+        // Kopf (mit den Zusatzzeilen am Ende von [Allgemein]), Satzbeschreibungen und Stammdaten; null, wenn keine Satzbeschreibung ermittelt werden konnte
+        private ArrayList erstelleImportdatei(XElement datenXMLTree, string strSoftware, string strVersion, int Beraternummer, int Mandantennummer, params string[] kopfZusatz)
         {
             bool blnLODAS = strSoftware == "LODAS";
             string strGruppe = blnLODAS ? "lodasTabelle" : "feldgruppe";
@@ -114,9 +110,10 @@ namespace LexwareTool
                 "MandantenNr=" + Mandantennummer,
                 "Datumsformat=TT/MM/JJJJ",
                 "Feldtrennzeichen=;",
-                "Zahlenkomma=,",
-                "[Satzbeschreibung]"
+                "Zahlenkomma=,"
             };
+            alZeilen.AddRange(kopfZusatz);
+            alZeilen.Add("[Satzbeschreibung]");
             for (int i = 1; i <= anzahl; i++)
             {
                 string strFelder = "";
