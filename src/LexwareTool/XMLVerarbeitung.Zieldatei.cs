@@ -94,6 +94,8 @@ namespace LexwareTool
             var schluessel = datenXMLTree.Elements().Where(d => gruppenID(d) == 0 && istFeld(d)).ToList();
             var gruppen = datenXMLTree.Elements().Where(d => gruppenID(d) != 0).GroupBy(gruppenID).OrderBy(g => g.Key)
                                       .Select(g => g.ToList()).ToList();
+            // die Felder jeder Satzbeschreibung: die Schlüsselfelder, dann die Felder der Tabelle bzw. Feldgruppe
+            var satzfelder = gruppen.Select(g => schluessel.Concat(g.Where(istFeld)).ToList()).ToList();
 
             int anzahl = anzahlSatzbeschreibungen(strSoftware);
             if (anzahl == 0)
@@ -117,7 +119,7 @@ namespace LexwareTool
             for (int i = 1; i <= anzahl; i++)
             {
                 string strFelder = "";
-                foreach (XElement datensatz in schluessel.Concat(gruppen[i - 1].Where(istFeld)))
+                foreach (XElement datensatz in satzfelder[i - 1])
                 {
                     XElement bezeichnung = datensatz.Element("metadaten").Element(strFeld);
                     if (blnLODAS)
@@ -137,7 +139,7 @@ namespace LexwareTool
             {
                 for (int i = 1; i <= anzahl; i++)
                 {
-                    alZeilen.Add(i + ";" + string.Concat(schluessel.Concat(gruppen[i - 1].Where(istFeld)).Select(d => Datentransformation.getWert(d, ds) + ";")));
+                    alZeilen.Add(i + ";" + string.Concat(satzfelder[i - 1].Select(d => Datentransformation.getWert(d, ds) + ";")));
                 }
             }
             return alZeilen;
