@@ -20,7 +20,8 @@ namespace LexwareTool
     private Plausibilitaetspruefung plausi;
     /// <summary>
     /// The field initializer runs before the constructor body, so the log file is already open when
-    /// the constructor decides whether to throw.
+    /// the constructor decides whether to throw. Every run of btn_Start_Click closes it and sets
+    /// it to null until the next start, so the handlers that log between runs call it with ?.
     /// </summary>
     private Logging logTechnisch = new Logging(Globals.strLogDir + "\\logdateiTechnisch.txt", Globals.strDatenDir + "\\logdateiBenutzer.txt");
 
@@ -448,7 +449,7 @@ namespace LexwareTool
                 {
                     this.btn_Start.Enabled = false;
                 }
-                this.logTechnisch.erstelleHinweismeldung(0, null, "Information", "Die Zielsoftware wurde zu Lohn und Gehalt geändert", System.DateTime.Now, "T",1);
+                this.logTechnisch?.erstelleHinweismeldung(0, null, "Information", "Die Zielsoftware wurde zu Lohn und Gehalt geändert", System.DateTime.Now, "T",1);
             }
             else
             {
@@ -457,7 +458,7 @@ namespace LexwareTool
                 if (this.rb_LuG.Checked == true)
                 {
                     MessageBox.Show(@"Die Zielsoftware konnte nicht zu Lohn und Gehalt geändert werden. Grund: Die Lohn und Gehalt Version auf dem Rechner ist nicht aktuell", "Versionskonflikt Lohn und Gehalt", MessageBoxButtons.OK);
-                    this.logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "Die Zielsoftware konnte nicht zu Lohn und Gehalt geändert werden. Grund: Die Lohn und Gehalt Version auf dem Rechner ist nicht aktuell", System.DateTime.Now, "T",2);
+                    this.logTechnisch?.erstelleHinweismeldung(0, null, "Fehler", "Die Zielsoftware konnte nicht zu Lohn und Gehalt geändert werden. Grund: Die Lohn und Gehalt Version auf dem Rechner ist nicht aktuell", System.DateTime.Now, "T",2);
                 }
                 // The selection falls back to LODAS, and this also raises the handler of rb_LODAS.
                 this.rb_LODAS.Checked = true;
@@ -491,7 +492,7 @@ namespace LexwareTool
                 this.btn_Start.Enabled = false;
             }
 
-            this.logTechnisch.erstelleHinweismeldung(0, null, "Information", "Die Zielsoftware wurde zu LODAS geändert", System.DateTime.Now,"T",1);
+            this.logTechnisch?.erstelleHinweismeldung(0, null, "Information", "Die Zielsoftware wurde zu LODAS geändert", System.DateTime.Now,"T",1);
         }
 
         //Methode: txt_Beraternummer_TextChanged
@@ -603,7 +604,7 @@ namespace LexwareTool
             {
                 this.txt_LexwareDatei.Text = dialogLexware.FileName;
                 this.m_strLexwaredatei = this.txt_LexwareDatei.Text;
-                this.logTechnisch.erstelleHinweismeldung(0, null, "Information", "Die Lexware-Exportdatei wurde erfolgreich ausgewählt", System.DateTime.Now,"T",1);
+                this.logTechnisch?.erstelleHinweismeldung(0, null, "Information", "Die Lexware-Exportdatei wurde erfolgreich ausgewählt", System.DateTime.Now,"T",1);
                 // ExportDateiAuswahl looks at both paths. It returns "korrekt" or the message to
                 // show.
                 Statusmeldung = this.plausi.ExportDateiAuswahl(this.m_strImportdatei, this.m_strLexwaredatei);
@@ -698,7 +699,7 @@ namespace LexwareTool
             dialogImportdatei.Filter = this.m_strSoftware + "-Importdatei (*.txt)|*.txt";
             if (dialogImportdatei.ShowDialog() == DialogResult.OK)
             {
-                this.logTechnisch.erstelleHinweismeldung(0, null, "Information", "Die Importsoftwaredatei wurde erfolgreich ausgewählt", System.DateTime.Now,"T",1);
+                this.logTechnisch?.erstelleHinweismeldung(0, null, "Information", "Die Importsoftwaredatei wurde erfolgreich ausgewählt", System.DateTime.Now,"T",1);
 
                 this.txt_Importdatei.Text = dialogImportdatei.FileName;
                 this.m_strImportdatei = this.txt_Importdatei.Text;

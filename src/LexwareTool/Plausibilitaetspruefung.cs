@@ -48,9 +48,9 @@ namespace LexwareTool
 			try
 			{
 				// int.Parse accepts surrounding whitespace and a sign; non-numeric or empty text
-				// lands in the FormatException handler, while null throws ArgumentNullException
-				// and a value outside int range throws OverflowException, neither of which is
-				// caught here.
+				// lands in the FormatException handler and a value outside int range in the
+				// OverflowException handler, while null throws ArgumentNullException, which is
+				// not caught here.
 				int iBnrFromStrBnr = int.Parse(strBeraternummer);
 				// Accepts values from 1000 to 9999999: "999" and "10000000" are rejected, while
 				// "1000" and "0001000" both pass as 1000.
@@ -65,6 +65,10 @@ namespace LexwareTool
 				}
 			}
 			catch (FormatException)
+			{
+				blnReturn = false;
+			}
+			catch (OverflowException)
 			{
 				blnReturn = false;
 			}
@@ -134,8 +138,8 @@ namespace LexwareTool
 
 			try
 			{
-				// Same parsing rules as for the advisor number, including the uncaught
-				// OverflowException for text outside int range.
+				// Same parsing rules as for the advisor number, including the
+				// OverflowException handler for text outside int range.
 				int iMnrFromStrMnr = int.Parse(strMandantennummer);
 				// Zero is allowed, so "0" and "00000" pass; "99999" is the largest accepted value
 				// and "100000" fails.
@@ -150,6 +154,10 @@ namespace LexwareTool
 				}
 			}
 			catch (FormatException)
+			{
+				blnReturn = false;
+			}
+			catch (OverflowException)
 			{
 				blnReturn = false;
 			}
@@ -344,7 +352,7 @@ namespace LexwareTool
 		/// analysiert, ob die Datei im korrekten PSV-Format vorliegt.
 		/// </summary>
 		/// <param name="strLexwaredatei">der Pfad und Name der Kontrolldatei</param>
-		/// <returns>true, Hochlade-Datei ist korrekt formatiert; false Hochlade-Datei ist nicht korrekt formatiert bzw. ein Fehler ist aufgetreten</returns>
+		/// <returns>true, Hochlade-Datei ist korrekt formatiert; false Hochlade-Datei ist nicht korrekt formatiert bzw. ein Fehler ist aufgetreten; eine fehlende Datei wird an den Aufrufer weitergegeben</returns>
 		private bool analysiereExportdateiFormat(string strLexwaredatei)
 		{
 			// Returns true only when the file has at least one line, every line has as many
@@ -399,7 +407,8 @@ namespace LexwareTool
 				logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\tKein Zugriff auf die Exportdatei.", DateTime.Now, "BT", 3);
 				logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\t" + e.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), DateTime.Now, "T", 2);
 
-				return false;
+				// ExportDateiAuswahl turns this into the message that the file does not exist.
+				throw;
 			}
 		}
 
@@ -413,17 +422,19 @@ namespace LexwareTool
 			// Works in two passes through the temporary file korrektur.txt in Globals.strDatenDir,
 			// and each pass copies that file over the export file. The first pass's replacements
 			// therefore stay in the export file whatever the second pass decides.
+			StreamWriter swZielTextDatei = null;
+			StreamReader srOriginalTextDatei = null;
 			try
 			{
 				bool blnKorrekturDurchgefuehrt = true;
 
 				// Schreibe Textdatei korrekt
-				StreamWriter swZielTextDatei = new StreamWriter(Globals.strDatenDir + "\\korrektur.txt", false, Encoding.Default);
+				swZielTextDatei = new StreamWriter(Globals.strDatenDir + "\\korrektur.txt", false, Encoding.Default);
 
 				XElement xConfigData = XElement.Load(Globals.strKonfigDir + "\\zuordnung.xml");
 
 				// Reads and writes with Encoding.Default, so both passes use the same code page.
-				StreamReader srOriginalTextDatei = new StreamReader(strLexwareDatei, Encoding.Default);
+				srOriginalTextDatei = new StreamReader(strLexwareDatei, Encoding.Default);
 				string strZeile = srOriginalTextDatei.ReadLine();
 				string strZeileNeu;
 
@@ -460,7 +471,7 @@ namespace LexwareTool
 				int iAnzahlSpaltenGesamteDatei = srOriginalTextDatei.ReadLine().Split(';').Length;
 				strZeile = srOriginalTextDatei.ReadLine();
 				// If the file has only a header line, strZeile is null here, Split throws, and the
-				// SystemException handler returns false.
+				// SystemException handler returns false; finally closes both files.
 				int iAnzahlDatensatzSpalten = strZeile.Split(';').Length;
 				while (strZeile != null)
 				{
@@ -556,6 +567,19 @@ namespace LexwareTool
 				logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\t" + e.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), DateTime.Now, "T", 2);
 
 				return false;
+			}
+			finally
+			{
+				// Also releases the export file and korrektur.txt after an error, so that the next
+				// repair can write them again.
+				if (srOriginalTextDatei != null)
+				{
+					srOriginalTextDatei.Close();
+				}
+				if (swZielTextDatei != null)
+				{
+					swZielTextDatei.Close();
+				}
 			}
 		}
 

@@ -129,6 +129,9 @@ namespace LexwareTool.Tests
             string fremd = Globals.strDatenDir + "\\brief.txt";
             File.WriteAllText(fremd, "Sehr geehrte Damen und Herren,\r\nanbei die Unterlagen.\r\n", Encoding.Default);
 
+            // Eine fehlgeschlagene Korrektur gibt korrektur.txt für die nächste frei.
+            Assert.False(plausi.korrigiereExportdatei(Globals.strDatenDir + "\\fehlt.txt"));
+
             Assert.Equal("Legen Sie einen Speicherort für die Importdatei fest", plausi.ExportDateiAuswahl(null, export));
             Assert.Equal(new[] { "Personalnr.;Name;Vorname;Ort", "1001;Müller;Jürgen;", "1002;Schmidt;Anna;" }, File.ReadAllLines(export, Encoding.Default));
             Assert.Equal("Kein gültige LEXWARE-Datei. Entfernen Sie ggf. leere Zeilen am Ende der LEXWARE-Datei.", plausi.ExportDateiAuswahl("import.txt", fremd));

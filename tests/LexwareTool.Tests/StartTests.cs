@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using LexwareTool;
 using Xunit;
 
@@ -29,6 +30,23 @@ namespace LexwareTool.Tests
         }
 
         [Fact]
+        public void NachEinemFehlgeschlagenenLaufBleibtDerDialogBedienbar()
+        {
+            Umgebung.Init(true, false);
+            using (var dialog = new LexwareDialog(null))
+            {
+                Type typ = typeof(LexwareDialog);
+                BindingFlags privat = BindingFlags.Instance | BindingFlags.NonPublic;
+                typ.GetField("m_strLexwaredatei", privat).SetValue(dialog, Globals.strDatenDir + "\\fehlt.txt");
+                typ.GetField("m_strImportdatei", privat).SetValue(dialog, Globals.strDatenDir + "\\import.txt");
+                object[] klick = { dialog, EventArgs.Empty };
+
+                Assert.Equal("Fehler beim Einlesen der Daten", Umgebung.MitMeldung(() => typ.GetMethod("btn_Start_Click", privat).Invoke(dialog, klick)));
+                typ.GetMethod("rb_LODAS_CheckedChanged", privat).Invoke(dialog, klick);
+            }
+        }
+
+        [Fact]
         public void EingabenWerdenGeprueft()
         {
             Umgebung.Init(true, true);
@@ -38,9 +56,11 @@ namespace LexwareTool.Tests
             Assert.True(plausi.BeraternummerOK("9999999"));
             Assert.False(plausi.BeraternummerOK("999"));
             Assert.False(plausi.BeraternummerOK("12a45"));
+            Assert.False(plausi.BeraternummerOK("12345678901"));
             Assert.True(plausi.MandantennummerOK("0"));
             Assert.False(plausi.MandantennummerOK("100000"));
             Assert.False(plausi.MandantennummerOK(""));
+            Assert.False(plausi.MandantennummerOK("12345678901"));
 
             Assert.Equal("Format korrekt", plausi.DatumErsteAbrechnungOK("07/2016"));
             Assert.Equal("Der Datumswert muss zwischen 1 (Januar) und 12 (Dezember) liegen", plausi.DatumErsteAbrechnungOK("13/2016"));

@@ -71,7 +71,6 @@ namespace LexwareTool.Tests
             var verarbeitung = new Datenverarbeitung(software, ersteAbrechnung, exportDatei, importDatei, 1, 12345, log);
 
             using (var form = new Form())
-            using (var timer = new Timer { Interval = 300 })
             {
                 var bar = new ProgressBar { Maximum = 1000, Step = 1 };
                 var label = new Label();
@@ -79,23 +78,32 @@ namespace LexwareTool.Tests
                 form.Controls.Add(label);
                 Assert.Equal("korrekt", verarbeitung.DatenEinlesen(bar, label));
                 Assert.Equal("korrekt", verarbeitung.DatenVerarbeiten(bar, label));
-                string meldung = null;
+                Assert.Equal("Importdatei erfolgreich erstellt", MitMeldung(() => Assert.Equal("korrekt", verarbeitung.DatenSchreiben(bar, label))));
+            }
+            log.schreibeLogEintrag();
+            log.Close();
+            Assert.Contains("3 Mitarbeiter des Mandanten 1 wurde(n) aus LEXWARE in die " + software + "-Importdatei übernommen", BenutzerLog());
+            return File.ReadAllLines(importDatei, Encoding.Default);
+        }
+
+        /// <summary>Führt die Aktion aus, schließt das Meldungsfenster, das sie öffnet, und gibt dessen Titel zurück.</summary>
+        public static string MitMeldung(Action aktion)
+        {
+            string meldung = null;
+            using (var timer = new Timer { Interval = 300 })
+            {
                 timer.Tick += (s, e) =>
                 {
-                    foreach (Form offen in Application.OpenForms.Cast<Form>().ToList())
+                    foreach (Form offen in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
                         meldung = offen.Text;
                         offen.Close();
                     }
                 };
                 timer.Start();
-                Assert.Equal("korrekt", verarbeitung.DatenSchreiben(bar, label));
-                Assert.Equal("Importdatei erfolgreich erstellt", meldung);
+                aktion();
             }
-            log.schreibeLogEintrag();
-            log.Close();
-            Assert.Contains("3 Mitarbeiter des Mandanten 1 wurde(n) aus LEXWARE in die " + software + "-Importdatei übernommen", BenutzerLog());
-            return File.ReadAllLines(importDatei, Encoding.Default);
+            return meldung;
         }
 
         public static string BenutzerLog()
