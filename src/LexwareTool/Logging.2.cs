@@ -59,8 +59,8 @@ namespace LexwareTool
         public Logging(string strLogdatei, string strBenutzerLog)
         {
             // Both writers live inside a single try block. If the user log fails to open, the
-            // technical log is already open and is then replaced by the dummy log below, without
-            // being closed first.
+            // technical log is already open and is then closed and replaced by the dummy log
+            // below.
             try
             {
                 // The default target is LODAS. Only the exact string "LuG" passed to setSoftware
@@ -102,9 +102,17 @@ namespace LexwareTool
             }
             catch (SystemException ex)
             {
-                // Fallback when a path cannot be opened. m_benutzerdatei can stay null on this
-                // path, so any message type that writes to the user log will throw later.
+                // Fallback when a path cannot be opened. A user log that could not be opened
+                // writes nowhere, so the messages for the technical log are still written.
+                if (m_logdatei != null)
+                {
+                    m_logdatei.Close();
+                }
                 m_logdatei = new StreamWriter(Globals.strLogDir + "\\dummylog.txt");
+                if (m_benutzerdatei == null)
+                {
+                    m_benutzerdatei = StreamWriter.Null;
+                }
                 m_logdatei.WriteLine(DateTime.Now + ":\tFehler in der Klasse Logging Methode schreibeLogEintrag");
                 m_logdatei.WriteLine("\t\t" + ex.Message);
             }
@@ -181,8 +189,9 @@ namespace LexwareTool
                             // Consecutive type 11 messages with the same variable collapse into
                             // one line listing all personnel numbers. Example: three messages for
                             // field X with numbers 1, 2 and 3 give one entry ending in
-                            // "...Personalnummer(n): 1, 2, 3".
-                            if (strVariableTemp == meldung.strVariable)
+                            // "...Personalnummer(n): 1, 2, 3". A written run leaves strGrund
+                            // empty, so a later run for the same field starts with its heading.
+                            if (strVariableTemp == meldung.strVariable && !String.IsNullOrEmpty(strGrund))
                             {
                                 strGrund += ", " + strDatensatzBezeichnung;
                             }
@@ -225,7 +234,7 @@ namespace LexwareTool
                             // This is the same grouping for type 12 warnings, but the reason text
                             // comes from the message itself instead of the field name. It shares
                             // strVariableTemp and strGrund with type 11.
-                            if (strVariableTemp == meldung.strVariable)
+                            if (strVariableTemp == meldung.strVariable && !String.IsNullOrEmpty(strGrund))
                             {
                                 strGrund += ", " + strDatensatzBezeichnung;
                             }
@@ -275,8 +284,8 @@ namespace LexwareTool
         /// <returns></returns>
         public bool Close()
         {
-            // The user log is closed before the technical log. This throws if either writer is
-            // null, for example after the fallback in the constructor.
+            // The user log is closed before the technical log. After the fallback in the
+            // constructor the user log is StreamWriter.Null.
             m_benutzerdatei.Flush();
             m_benutzerdatei.Close();
             m_logdatei.Flush();
@@ -337,13 +346,14 @@ namespace LexwareTool
         /// </summary>
         private void ermittlePNRBezeichnung()
         {
+            System.IO.TextReader tr = null;
             try
             {
                 // The meta file is read with the system ANSI encoding, unless a byte order mark
                 // says otherwise.
-                System.IO.TextReader tr = new System.IO.StreamReader(Globals.strKonfigDir + "\\" + Globals.strMetaDatei, System.Text.Encoding.Default, true);
+                tr = new System.IO.StreamReader(Globals.strKonfigDir + "\\" + Globals.strMetaDatei, System.Text.Encoding.Default, true);
                 System.Xml.Linq.XDocument meta = System.Xml.Linq.XDocument.Load(tr);
-                // On an exception the reader is not closed and the name stays null. In that case
+                // On an exception the name stays null and the reader is closed below. In that case
                 // the mapping loop finds no match.
                 m_strPersonalnummer_Bezeichnung = meta.Element("root").Attribute("personalnummer").Value; ;
                 tr.Close();
@@ -368,6 +378,13 @@ namespace LexwareTool
                                        DateTime.Now, "BT", 3);
                 erstelleHinweismeldung(0, null, "Fehler", "\t\t" + ex.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"),
                                        DateTime.Now, "T", 2);
+            }
+            finally
+            {
+                if (tr != null)
+                {
+                    tr.Close();
+                }
             }
         }
 

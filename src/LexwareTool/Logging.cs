@@ -32,8 +32,8 @@ namespace LexwareTool
         /// </summary>
         private StreamWriter m_logdatei;
         /// <summary>
-        /// User log, which gets separator lines, message types and wrapped text; it stays null when
-        /// the constructor ends in its catch.
+        /// User log, which gets separator lines, message types and wrapped text; when the
+        /// constructor ends in its catch without it, it writes to StreamWriter.Null.
         /// </summary>
         private StreamWriter m_benutzerdatei;
 
@@ -108,7 +108,7 @@ namespace LexwareTool
                 m_logdatei.WriteLine("*********************************************************************************************************************************");
 
                 // Created only after the technical header is written; if this fails, the catch
-                // below replaces m_logdatei while m_benutzerdatei stays null.
+                // below closes and replaces m_logdatei and m_benutzerdatei writes nowhere.
                 m_benutzerdatei = new StreamWriter(strBenutzerLog);
 
                 m_benutzerdatei.WriteLine("********************************** Log-Datei für das " +
@@ -132,9 +132,18 @@ namespace LexwareTool
             catch (SystemException e)
             {
                 // The fallback file lies in Globals.strLogDir, so InitGlobals must have run first.
-                // Only the technical writer is recreated, so later user-log writes throw, which
-                // schreibeLogEintrag turns into a false result.
+                // A technical log that was already opened is closed first, so its header is kept.
+                // Only the technical writer is recreated; a user log that could not be opened
+                // writes nowhere, so the technical messages still reach the fallback file.
+                if (m_logdatei != null)
+                {
+                    m_logdatei.Close();
+                }
                 m_logdatei = new StreamWriter(Globals.strLogDir + "\\dummylog.txt");
+                if (m_benutzerdatei == null)
+                {
+                    m_benutzerdatei = StreamWriter.Null;
+                }
                 m_logdatei.WriteLine(DateTime.Now + ":\tFehler in der Klasse Logging Methode schreibeLogEintrag");
                 m_logdatei.WriteLine("\t\t" + e.Message);
             }
@@ -152,7 +161,7 @@ namespace LexwareTool
         {
             // Writes every queued message once, in queue order, routed by iMeldungID; IDs outside
             // 1 to 12 are skipped silently. Any exception, such as a null text reaching
-            // benutzerAufbereitung or a null user writer, stops the loop and returns false, and
+            // benutzerAufbereitung, stops the loop and returns false, and
             // lines already written stay. The queue is not cleared, so a second call writes
             // everything again.
             try
@@ -254,10 +263,11 @@ namespace LexwareTool
                         // listing all their personnel numbers. Example: queue x/1, x/2, y/3, all
                         // ID 11. Step one starts the text for x with 1, and step two appends ",
                         // 2". Step three sees a new field, writes the x text, starts y with 3, and
-                        // writes that too because it is last.
+                        // writes that too because it is last. A written group leaves the text
+                        // empty, so a later run for the same field starts with its heading again.
                         case 11:
                             {
-                                if (strVariable == meldung.strVariable)
+                                if (strVariable == meldung.strVariable && !string.IsNullOrEmpty(benutzerMeldung))
                                 {
                                     benutzerMeldung += ", " + strPersonalnummer;
                                 }
@@ -305,7 +315,7 @@ namespace LexwareTool
                         // message's own strGrund instead of a field name.
                         case 12:
                             {
-                                if (strVariable == meldung.strVariable)
+                                if (strVariable == meldung.strVariable && !string.IsNullOrEmpty(benutzerMeldung))
                                 {
                                     benutzerMeldung += ", " + strPersonalnummer;
                                 }
@@ -440,12 +450,13 @@ namespace LexwareTool
         /// </summary>
         private void ermittlePNRBezeichnung()
         {
+            StreamReader srMeta = null;
             try
             {
                 // Reads through a StreamReader using the system ANSI code page unless a byte-order
                 // mark is found; the reader's encoding wins over any encoding in the XML
                 // declaration.
-                StreamReader srMeta = new StreamReader(
+                srMeta = new StreamReader(
                     Globals.strKonfigDir + "\\" + Globals.strMetaDatei, Encoding.Default, true);
                 XDocument docMeta = XDocument.Load(srMeta);
                 // Takes the personnel-number attribute of the element named root; another root
@@ -478,6 +489,14 @@ namespace LexwareTool
                                        3);
                 erstelleHinweismeldung(0, null, "Fehler", "\t\t" + e.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), DateTime.Now, "T",
                                        2);
+            }
+            finally
+            {
+                // Also releases the metadata file when reading it failed.
+                if (srMeta != null)
+                {
+                    srMeta.Close();
+                }
             }
         }
 
