@@ -147,11 +147,12 @@ namespace LexwareTool
 			// method. That call runs even after an error.
 			progressBar.Step = 3;
 
+			StreamWriter sdwFileOut = null;
 			try 
 			{
 				// The second argument false overwrites an existing import file instead of
 				// appending. The system ANSI code page is used, as for reading.
-				StreamWriter sdwFileOut = new StreamWriter(m_strImportdatei, false, System.Text.Encoding.Default);
+				sdwFileOut = new StreamWriter(m_strImportdatei, false, System.Text.Encoding.Default);
 				//Dateinhalt erstellen
 				for(int i = 0; i< m_alZieldaten.Count; i++)
 				{
@@ -199,6 +200,13 @@ namespace LexwareTool
 				logTechnisch.erstelleHinweismeldung( 0, null, "Fehler","\t\t" + exc.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), System.DateTime.Now, "T", 2);
 				m_strMeldung = "Es trat ein Fehler bei der Erstellung der Importdatei auf";
 			}
+			finally
+			{
+				if (sdwFileOut != null)
+				{
+					sdwFileOut.Close();
+				}
+			}
 			
 			progressBar.PerformStep();
 			progressBar.Parent.Refresh();
@@ -215,11 +223,12 @@ namespace LexwareTool
 			lblProgressBezeichnung.Text = "Daten werden aus der LEXWARE-Datei gelesen...";
 			lblProgressBezeichnung.Parent.Refresh();
 			
+			StreamReader sdrLexware = null;
 			try
 			{
 				// The system ANSI code page is used, and the last argument false turns off byte
 				// order mark detection, so the export is always decoded with that code page.
-				StreamReader sdrLexware = new StreamReader(m_strLexwareDatei, System.Text.Encoding.Default, false);
+				sdrLexware = new StreamReader(m_strLexwareDatei, System.Text.Encoding.Default, false);
 				//zählen der Zeilen in der LEXWARE-Datei
 				while (sdrLexware.ReadLine() != null)
 				{
@@ -235,6 +244,7 @@ namespace LexwareTool
 				// The counting pass has already consumed the stream, so the file is opened again
 				// to read from the first line. The loop reads exactly as many lines as were
 				// counted, so zeile is not null while the file is unchanged.
+				sdrLexware.Close();
 				sdrLexware = new StreamReader(m_strLexwareDatei, System.Text.Encoding.Default, false);
 				//Schleife zum abarbeiten der Zeilen in der LEXWARE-Datei
 				for (int i = 0; i < m_iZeilenzaehler; i++)
@@ -272,6 +282,13 @@ namespace LexwareTool
 				logTechnisch.erstelleHinweismeldung( 0, null,"Fehler","\tFehler beim Schreiben in die Lexware-Datei.", System.DateTime.Now, "BT", 3);
 				logTechnisch.erstelleHinweismeldung( 0, null,"Fehler","\t\t" + exc.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), System.DateTime.Now, "T", 2);
 				m_strMeldung = "Das Schreiben in die Lexware-Datei ist nicht möglich";
+			}
+			finally
+			{
+				if (sdrLexware != null)
+				{
+					sdrLexware.Close();
+				}
 			}
 			return m_strMeldung;
 		}

@@ -277,12 +277,13 @@ namespace LexwareTool
             // Earlier ProgressBarSchritt calls leave Step at their last width (6 after a
             // successful run), so it is set again for the single PerformStep at the end.
             progressBar.Step = 3;
+            StreamWriter writeImportdatei = null;
             try
             {
                 // Passing false overwrites any existing file instead of appending;
                 // Encoding.Default is the system ANSI code page, the same encoding used to read
                 // the export.
-                StreamWriter writeImportdatei =
+                writeImportdatei =
                     new StreamWriter(
                     m_strImportdatei,
                     false,
@@ -358,6 +359,14 @@ namespace LexwareTool
                     0, null, "Fehler", "\t\t" + ex.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), System.DateTime.Now, "T", 2);
                 this.m_strMeldung = "Es trat ein Fehler bei der Erstellung der Importdatei auf";
             }
+            finally
+            {
+                // Also releases the import file after an error.
+                if (writeImportdatei != null)
+                {
+                    writeImportdatei.Close();
+                }
+            }
             // Runs after success and failure alike, so the bar always moves one step of 3.
             progressBar.PerformStep();
             progressBar.Parent.Refresh();
@@ -382,11 +391,12 @@ namespace LexwareTool
             lblProgressBezeichnung.Text = "Daten werden aus der LEXWARE-Datei gelesen...";
             lblProgressBezeichnung.Parent.Refresh();
 
+            StreamReader readLexwareDatei = null;
             try
             {
                 // BOM detection is off, so the file is always decoded with the system ANSI code
                 // page; the first pass only counts lines.
-                StreamReader readLexwareDatei = new StreamReader(
+                readLexwareDatei = new StreamReader(
                     this.m_strLexwareDatei,
                     System.Text.Encoding.Default,
                     false);
@@ -399,6 +409,7 @@ namespace LexwareTool
                 progressBar.Parent.Refresh();
 
                 //Ziel Uebergabedatei einlesen
+                readLexwareDatei.Close();
                 readLexwareDatei = new StreamReader(
                     m_strLexwareDatei,
                     System.Text.Encoding.Default,
@@ -418,7 +429,7 @@ namespace LexwareTool
                 // A third step with no work in between, so the bar advances twice in a row.
                 progressBar.PerformStep();
                 progressBar.Parent.Refresh();
-                // Only the second reader is closed here.
+                // The first reader was closed before the second pass.
                 readLexwareDatei.Close();
                 this.m_strMeldung = "korrekt";
                 this.logTechnisch.erstelleHinweismeldung(
@@ -452,6 +463,14 @@ namespace LexwareTool
                 this.logTechnisch.erstelleHinweismeldung(
                     0, null, "Fehler", "\t\t" + ex.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), System.DateTime.Now, "T", 2);
                 m_strMeldung = "Das Schreiben in die Lexware-Datei ist nicht möglich";
+            }
+            finally
+            {
+                // Also releases the export file after an error.
+                if (readLexwareDatei != null)
+                {
+                    readLexwareDatei.Close();
+                }
             }
             return m_strMeldung;
         }

@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using System.Xml.Schema;
 
 using System.IO;
+using System.Security;
 
 
 namespace LexwareTool
@@ -24,16 +25,18 @@ namespace LexwareTool
         // erstellt XML-Template zur Datentransformation
         public bool erstelleXMLTemplate()
         {
+            TextReader txtreader = null;
+            StreamWriter textwriter = null;
             try
             {
                 // The metadata file is read with the system default code page, detecting a byte
                 // order mark if one is present, so metadata saved as UTF-8 with BOM is still read
                 // correctly.
-                TextReader txtreader = new StreamReader(Globals.strKonfigDir + "\\" + Globals.strMetaDatei, System.Text.Encoding.Default, true);
+                txtreader = new StreamReader(Globals.strKonfigDir + "\\" + Globals.strMetaDatei, System.Text.Encoding.Default, true);
                 // The template is written with the system default code page while the header below
                 // declares iso-8859-1; both must agree, or characters outside ASCII are misread
                 // when the template is loaded.
-                StreamWriter textwriter = new StreamWriter(Globals.strDatenDir + "\\xmltemplate.xml",false ,System.Text.Encoding.Default);
+                textwriter = new StreamWriter(Globals.strDatenDir + "\\xmltemplate.xml",false ,System.Text.Encoding.Default);
                 XDocument XMLDocument = (XDocument)XDocument.Load(txtreader);
 
                 // The XML declaration is written by hand, so the stream writer must not emit its
@@ -53,21 +56,21 @@ namespace LexwareTool
                     textwriter.WriteLine("<datensatz>");
                     textwriter.WriteLine("\t<metadaten>");
 
-                    // Only the default value is escaped for angle brackets; the element text from
-                    // LODASwert and the other attributes are written as they are.
+                    // The labels and default values are escaped with SecurityElement.Escape, so
+                    // ampersands, quotes and angle brackets do not break the template.
                     textwriter.WriteLine("\t\t<bezeichnungLODAS defaultwert=\"" +
-                                            root.Attribute("LODASdefault").Value.Replace("<", "&lt;").Replace(">", "&gt;") +
+                                            SecurityElement.Escape(root.Attribute("LODASdefault").Value) +
                                             "\">" +
-                                            root.Attribute("LODASwert").Value +
+                                            SecurityElement.Escape(root.Attribute("LODASwert").Value) +
                                             "</bezeichnungLODAS>");
                     // The target elements carry the combined field markers as attributes so later
                     // steps can read them without consulting the metadata again.
                     textwriter.WriteLine("\t\t<bezeichnungLuG unterkombifeld=\"" +
-                                            root.Attribute("LuGunterkombifeld").Value +
+                                            SecurityElement.Escape(root.Attribute("LuGunterkombifeld").Value) +
                                             "\" kombifeld=\"" + 
-                                            root.Attribute("LuGkombifeld").Value +
+                                            SecurityElement.Escape(root.Attribute("LuGkombifeld").Value) +
                                             "\">" +
-                                            root.Attribute("LuGwert").Value +
+                                            SecurityElement.Escape(root.Attribute("LuGwert").Value) +
                                             "</bezeichnungLuG>");
                     // Only "MPD" records carry a standardwert; bereinigeMandantenstammdaten later
                     // acts on the same "MPD" marker.
@@ -76,9 +79,9 @@ namespace LexwareTool
                         textwriter.WriteLine("\t\t<bezeichnungLexware ArtDerDaten=\"" +
                                 root.Attribute("art_der_daten").Value +
                                 "\" standardwert=\"" +
-                                root.Attribute("standardwert").Value.Replace("<","&lt;").Replace(">","&gt;") +
+                                SecurityElement.Escape(root.Attribute("standardwert").Value) +
                                 "\">" +
-                                root.Attribute("BezeichnungLexware").Value +
+                                SecurityElement.Escape(root.Attribute("BezeichnungLexware").Value) +
                                 "</bezeichnungLexware>");
                     }
                     else
@@ -86,7 +89,7 @@ namespace LexwareTool
                         textwriter.WriteLine("\t\t<bezeichnungLexware ArtDerDaten=\"" +
                                 root.Attribute("art_der_daten").Value +
                                 "\">" +
-                                root.Attribute("BezeichnungLexware").Value +
+                                SecurityElement.Escape(root.Attribute("BezeichnungLexware").Value) +
                                 "</bezeichnungLexware>");
                     }
                     // The feldgruppe id is parsed as int in anzahlSatzbeschreibungen, so FeldID
@@ -112,7 +115,7 @@ namespace LexwareTool
                         textwriter.WriteLine("\t\t<transformationLODAS flag=\"" +
                                                 root.Attribute("LODAStransform").Value +
                                                 "\">" +
-                                                root.Attribute("LODASwert").Value +
+                                                SecurityElement.Escape(root.Attribute("LODASwert").Value) +
                                                 "</transformationLODAS>");
                     }
                     else
@@ -130,7 +133,7 @@ namespace LexwareTool
                         textwriter.WriteLine("\t\t<transformationLuG flag=\"" +
                                                 root.Attribute("LuGtransform").Value +
                                                 "\">" +
-                                                root.Attribute("LuGwert").Value +
+                                                SecurityElement.Escape(root.Attribute("LuGwert").Value) +
                                                 "</transformationLuG>");
                     }
                     else
@@ -293,8 +296,8 @@ namespace LexwareTool
                     textwriter.WriteLine("</datensatz>");
                 }
                 textwriter.WriteLine("</transformationsdaten>");
-                // The writer is closed only on success; on an exception the file handle stays open
-                // until collection and the file may be incomplete.
+                // The writer is also closed on an exception, by the finally block below; the file
+                // may then be incomplete.
                 textwriter.Close();
 
                 return true;
@@ -328,15 +331,26 @@ namespace LexwareTool
                 logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\t" + e.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), DateTime.Now, "T", 2);
                 return false;
             }
+            finally
+            {
+                if (txtreader != null)
+                {
+                    txtreader.Close();
+                }
+                if (textwriter != null)
+                {
+                    textwriter.Close();
+                }
+            }
         }
 
 
         // Validierung des XML Dokumentes nach der Datentransformation
         public bool validierenXMLDokument(string strDatei)
         {
+            XmlReader reader = null;
             try
             {
-                XmlReader reader;
                 //wählt Validierungstyp Schema
                 XmlReaderSettings settings = new XmlReaderSettings();
                 // Schema validation is needed to check the document against
@@ -361,8 +375,8 @@ namespace LexwareTool
                 //Einlesen des XML-Dokumentes
                 while (reader.Read()) ;
 
-                // The reader is closed only after a full read; a validation error throws out of
-                // the loop and leaves it open.
+                // A validation error throws out of the loop; the finally block below closes the
+                // reader then.
                 reader.Close();
                 logTechnisch.erstelleHinweismeldung(0, null, "Information", "Die Validierung des XML-Dokumentes war erfolgreich", DateTime.Now, "T", 1);
                 return true;
@@ -395,6 +409,13 @@ namespace LexwareTool
                 logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\tDie Validierung des XML-Dokumentes ist aufgrund einer allgemeinen Ausnahme fehlgeschlagen.", DateTime.Now, "BT", 3);
                 logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\t" + e.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), DateTime.Now, "T", 2);
                 return false;
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
             }
         }
 

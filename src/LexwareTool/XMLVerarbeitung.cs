@@ -14,6 +14,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.IO;
+using System.Security;
 using System.Xml;
 using System.Xml.Linq;
 using System.Windows.Forms;
@@ -54,20 +55,22 @@ namespace LexwareTool {
             // Every catch block below logs two summary lines plus the stack trace and returns
             // false. The order runs from the most specific type to the least specific, because the
             // first matching clause wins.
+            TextReader tr = null;
+            StreamWriter sw = null;
             try
             {
                 // The reader detects a byte order mark and otherwise falls back to the system ANSI
                 // code page. The writer overwrites any existing template with that same code page,
                 // while the header line below declares iso-8859-1, so changing either encoding
                 // requires changing the other for umlauts to survive.
-                TextReader tr = new StreamReader(Globals.strKonfigDir + "\\" + Globals.strMetaDatei, System.Text.Encoding.Default, true);
-                StreamWriter sw = new StreamWriter(Globals.strDatenDir + "\\xmltemplate.xml", false, System.Text.Encoding.Default);
+                tr = new StreamReader(Globals.strKonfigDir + "\\" + Globals.strMetaDatei, System.Text.Encoding.Default, true);
+                sw = new StreamWriter(Globals.strDatenDir + "\\xmltemplate.xml", false, System.Text.Encoding.Default);
 
                 XDocument xDocument1 = XDocument.Load(tr);
                 
-                // The template is emitted as raw text lines, not built as an XDocument, so every
-                // inserted value becomes markup as it stands; only LODASdefault and standardwert
-                // have < and > replaced by entities.
+                // The template is emitted as raw text lines, not built as an XDocument; the labels
+                // and default values are escaped with SecurityElement.Escape, every other inserted
+                // value becomes markup as it stands.
                 sw.WriteLine("<?xml version=\"1.0\" encoding=\"iso-8859-1\"?>");
                 // The root points at the same schema file that validierenXMLDokument loads from
                 // the configuration directory.
@@ -88,20 +91,20 @@ namespace LexwareTool {
                     // The text is LODASwert and the defaultwert attribute comes from LODASdefault.
                     // A record missing any attribute read here throws NullReferenceException,
                     // because Attribute returns null and .Value dereferences it.
-                    sw.WriteLine("\t\t<bezeichnungLODAS defaultwert=\"" + datensatz.Attribute("LODASdefault").Value.Replace("<", "&lt;").Replace(">", "&gt;") + "\">" + datensatz.Attribute("LODASwert").Value + "</bezeichnungLODAS>");
+                    sw.WriteLine("\t\t<bezeichnungLODAS defaultwert=\"" + SecurityElement.Escape(datensatz.Attribute("LODASdefault").Value) + "\">" + SecurityElement.Escape(datensatz.Attribute("LODASwert").Value) + "</bezeichnungLODAS>");
                     // LuGkombifeld is copied verbatim. erstellenXMLDatei treats the literal text
                     // "null" as meaning the record belongs to no combined field.
-                    sw.WriteLine("\t\t<bezeichnungLuG unterkombifeld=\"" + datensatz.Attribute("LuGunterkombifeld").Value + "\" kombifeld=\"" + datensatz.Attribute("LuGkombifeld").Value + "\">" + datensatz.Attribute("LuGwert").Value + "</bezeichnungLuG>");
+                    sw.WriteLine("\t\t<bezeichnungLuG unterkombifeld=\"" + SecurityElement.Escape(datensatz.Attribute("LuGunterkombifeld").Value) + "\" kombifeld=\"" + SecurityElement.Escape(datensatz.Attribute("LuGkombifeld").Value) + "\">" + SecurityElement.Escape(datensatz.Attribute("LuGwert").Value) + "</bezeichnungLuG>");
                     // Only "MPD" records carry a standardwert attribute. Later,
                     // fachlicheDatentransformation passes exactly these records to
                     // bereinigeMandantenstammdaten.
                     if (datensatz.Attribute("art_der_daten").Value == "MPD")
                     {
-                        sw.WriteLine("\t\t<bezeichnungLexware ArtDerDaten=\"" + datensatz.Attribute("art_der_daten").Value + "\" standardwert=\"" + datensatz.Attribute("standardwert").Value.Replace("<", "&lt;").Replace(">", "&gt;") + "\">" + datensatz.Attribute("BezeichnungLexware").Value + "</bezeichnungLexware>");
+                        sw.WriteLine("\t\t<bezeichnungLexware ArtDerDaten=\"" + datensatz.Attribute("art_der_daten").Value + "\" standardwert=\"" + SecurityElement.Escape(datensatz.Attribute("standardwert").Value) + "\">" + SecurityElement.Escape(datensatz.Attribute("BezeichnungLexware").Value) + "</bezeichnungLexware>");
                     }
                     else
                     {
-                        sw.WriteLine("\t\t<bezeichnungLexware ArtDerDaten=\"" + datensatz.Attribute("art_der_daten").Value + "\">" + datensatz.Attribute("BezeichnungLexware").Value + "</bezeichnungLexware>");
+                        sw.WriteLine("\t\t<bezeichnungLexware ArtDerDaten=\"" + datensatz.Attribute("art_der_daten").Value + "\">" + SecurityElement.Escape(datensatz.Attribute("BezeichnungLexware").Value) + "</bezeichnungLexware>");
                     }
                     // The feldgruppe id is FeldID. Id "0" gets special handling twice: the LuG gap
                     // filling skips it, and anzahlSatzbeschreibungen subtracts it from the count.
@@ -117,7 +120,7 @@ namespace LexwareTool {
                     // must be numeric.
                     if (datensatz.Attribute("LODAStransform").Value == "1")
                     {
-                        sw.WriteLine("\t\t<transformationLODAS flag=\"" + datensatz.Attribute("LODAStransform").Value + "\">" + datensatz.Attribute("LODASwert").Value + "</transformationLODAS>");
+                        sw.WriteLine("\t\t<transformationLODAS flag=\"" + datensatz.Attribute("LODAStransform").Value + "\">" + SecurityElement.Escape(datensatz.Attribute("LODASwert").Value) + "</transformationLODAS>");
                     }
                     else {
                         sw.WriteLine("\t\t<transformationLODAS flag=\"" + datensatz.Attribute("LODAStransform").Value + "\"></transformationLODAS>");
@@ -126,7 +129,7 @@ namespace LexwareTool {
                     // mapping group name, and any other flag leaves the text empty.
                     if (datensatz.Attribute("LuGtransform").Value == "1")
                     {
-                        sw.WriteLine("\t\t<transformationLuG flag=\"" + datensatz.Attribute("LuGtransform").Value + "\">" + datensatz.Attribute("LuGwert").Value + "</transformationLuG>");
+                        sw.WriteLine("\t\t<transformationLuG flag=\"" + datensatz.Attribute("LuGtransform").Value + "\">" + SecurityElement.Escape(datensatz.Attribute("LuGwert").Value) + "</transformationLuG>");
                     }
                     else {
                         sw.WriteLine("\t\t<transformationLuG flag=\"" + datensatz.Attribute("LuGtransform").Value + "\"></transformationLuG>");
@@ -202,7 +205,7 @@ namespace LexwareTool {
                 }
 
                 // The root is closed only after all records; an exception before this point leaves
-                // a truncated template on disk.
+                // a truncated template on disk, which the finally block below releases.
                 sw.WriteLine("</transformationsdaten>");
 
                 // Close flushes the buffered lines, so the template file is complete only after
@@ -246,6 +249,18 @@ namespace LexwareTool {
                 logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\t" + e.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), DateTime.Now, "T", 2);
                 return false;
             }
+            finally
+            {
+                // Releases the metadata file and the template on every path.
+                if (tr != null)
+                {
+                    tr.Close();
+                }
+                if (sw != null)
+                {
+                    sw.Close();
+                }
+            }
         }
 
 		/* erstellenXMLDatei
@@ -269,6 +284,7 @@ namespace LexwareTool {
             // alLexwareDaten holds string arrays: entry 0 is the header row of column names, and
             // entries 1 to Count-1 are data rows. A header plus three rows (Count 4) produces
             // datensatzid values 1 to 3 and anzahl_ds 3.
+            TextReader tr = null;
             try
             {
                 // Holds the header's column count; every data row must have the same length.
@@ -276,7 +292,7 @@ namespace LexwareTool {
 
                 // Reads the file written by erstelleXMLTemplate, so that method must have
                 // succeeded first.
-                TextReader tr = new StreamReader(Globals.strDatenDir + "\\xmltemplate.xml", System.Text.Encoding.Default, true);
+                tr = new StreamReader(Globals.strDatenDir + "\\xmltemplate.xml", System.Text.Encoding.Default, true);
                 XDocument xDocument1 = XDocument.Load(tr);
                 // Replacing the declaration makes the saved xmldaten.xml declare iso-8859-1 with
                 // standalone="yes", matching the template header.
@@ -558,6 +574,14 @@ namespace LexwareTool {
                 logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\t" + e.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), DateTime.Now, "T", 2);
                 return false;
             }
+            finally
+            {
+                // Also releases the template when an error ended the loop.
+                if (tr != null)
+                {
+                    tr.Close();
+                }
+            }
         }
 
 		/* validierenXMLDokument
@@ -576,6 +600,7 @@ namespace LexwareTool {
 		 */
 		public bool validierenXMLDokument(string strDatei)
         {
+            XmlReader xmlReader = null;
             try
             {
                 // Validation follows the explicitly added schema only. The default ValidationFlags
@@ -599,7 +624,7 @@ namespace LexwareTool {
                 
                 // strDatei is any path or URI the caller passes. Reading every node to the end of
                 // the file is what drives the validation.
-                XmlReader xmlReader = XmlReader.Create(strDatei, xmlSettings);
+                xmlReader = XmlReader.Create(strDatei, xmlSettings);
                
                 while (xmlReader.Read());
 
@@ -644,6 +669,14 @@ namespace LexwareTool {
                 logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\tDie Validierung des XML-Dokumentes ist aufgrund einer allgemeinen Ausnahme fehlgeschlagen.", DateTime.Now, "BT", 3);
                 logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "\t\t" + e.StackTrace.Replace("\n", "\n\t\t\t\t\t\t"), DateTime.Now, "T", 2);
                 return false;
+            }
+            finally
+            {
+                // Also releases the file when a schema error ended the read.
+                if (xmlReader != null)
+                {
+                    xmlReader.Close();
+                }
             }
         }
 
