@@ -652,7 +652,11 @@ namespace LexwareTool
                 else
                 {
                     this.pbLexware.Visible = true;
-                    this.txt_LexwareDatei.Text = "";
+                    // After a cancelled dialog the text box keeps the directory for FormClosed.
+                    if (Statusmeldung != "Wählen Sie eine Lexware-Exportdatei aus")
+                    {
+                        this.txt_LexwareDatei.Text = "";
+                    }
                     this.m_strLexwaredatei = null;
                     this.m_strMeldung_ImportDatei = Statusmeldung;
                     this.lbl_MeldungLexware.Text = Statusmeldung;
