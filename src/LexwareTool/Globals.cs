@@ -138,7 +138,7 @@ namespace LexwareTool
 
             try
             {
-                LuGConfigData = CfgSvc.BuildConfigData(LUG_COMPONENT_ID, "1.0", LUG_DATACATEGORY);
+                LuGConfigData = CfgSvc.BuildConfigData(LUG_COMPONENT_ID, LUG_REGISTRY_VER, LUG_DATACATEGORY);
                 strSoftware += "LUG";
             }
             catch
@@ -148,7 +148,7 @@ namespace LexwareTool
 
             try
             {
-                LuGConfigData = CfgSvc.BuildConfigData(LUG_COMPONENT_COMPACT_ID, "1.0", LUG_DATACATEGORY);
+                LuGConfigData = CfgSvc.BuildConfigData(LUG_COMPONENT_COMPACT_ID, LUG_REGISTRY_VER, LUG_DATACATEGORY);
                 strSoftware += "LUG";
             }
             catch
@@ -158,7 +158,7 @@ namespace LexwareTool
 
             try
             {
-                LodConfigData = CfgSvc.BuildConfigData(LOD_COMPONENT_ID, LOD_REGISTRY_VER, "Data");
+                LodConfigData = CfgSvc.BuildConfigData(LOD_COMPONENT_ID, LOD_REGISTRY_VER, LOD_DATACATEGORY);
                 strSoftware += "LODAS";
             }
             catch
@@ -168,7 +168,7 @@ namespace LexwareTool
 
             try
             {
-                LodConfigData = CfgSvc.BuildConfigData(LOD_COMPONENT_COMPACT_ID, LOD_REGISTRY_VER, "Data");   // LODAS BC
+                LodConfigData = CfgSvc.BuildConfigData(LOD_COMPONENT_COMPACT_ID, LOD_REGISTRY_VER, LOD_DATACATEGORY);   // LODAS BC
                 strSoftware += "LODAS";
             }
             catch
@@ -198,18 +198,18 @@ namespace LexwareTool
             strDatenDir = AppConfigData.DataPath;
 
             // A Settings instance loads the saved user values when a property is first read.
-            var Params = new LexwareTool.Properties.Settings();
+            var settings = new LexwareTool.Properties.Settings();
 
             // If any read fails, all six options take the defaults below, including those already
             // read successfully.
             try
             {
-                strProgrammVersion = Params.version;
-                strDefaultBeraternummer = Params.beraternummer;
-                strLexwareverzeichnis = Params.lexwareverzeichnis;
-                strImportverzeichnis = Params.importverzeichnis;
-                strErstabrechnung = Params.erstabrechnung;
-                strLUGSoftware = Params.software;
+                strProgrammVersion = settings.version;
+                strDefaultBeraternummer = settings.beraternummer;
+                strLexwareverzeichnis = settings.lexwareverzeichnis;
+                strImportverzeichnis = settings.importverzeichnis;
+                strErstabrechnung = settings.erstabrechnung;
+                strLUGSoftware = settings.software;
             }
             catch (Exception)
             {
