@@ -13,7 +13,6 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using System.Windows.Forms;
-using System.Diagnostics;
 
 namespace LexwareTool 
 {
@@ -42,7 +41,6 @@ namespace LexwareTool
 		/// <returns>true, Beraternummer ist ok; false Beraternummer nicht ok</returns>
 		public bool BeraternummerOK(string strBeraternummer)
 		{
-			StackTrace st = new StackTrace();
 			bool blnReturn = false;
 
 			try
@@ -89,7 +87,6 @@ namespace LexwareTool
 		public bool StartFreigabe(string strSoftware, DateTime DatumErsteAbrechnung, string strLexwareDatei, string strImportdatei, int intMandantennummer, int intBeraternummer)
 	    {
 			bool blnReturn = false;
-			StackTrace st = new StackTrace();
 			
 			// -1000 in either number, a missing file name or the Lexware name "falsch" blocks the
 			// start before any other test runs.
@@ -133,7 +130,6 @@ namespace LexwareTool
 		/// <returns>true, Mandantennummer ist ok; false Mandantennummer ist nicht ok</returns>
 		public bool MandantennummerOK(string strMandantennummer)
 		{
-			StackTrace st = new StackTrace();
 			bool blnReturn = false;
 
 			try
@@ -172,7 +168,6 @@ namespace LexwareTool
 		/// <returns>ein String, der deutlich macht, ob Datum ersteAbrechnung ok ist</returns>
 		public string DatumErsteAbrechnungOK(string strDatumErsteAbrechnung)
 		{
-			StackTrace st = new StackTrace();
 			string stringReturn;
 
 			// A null argument throws here because Length is read before any other check.
@@ -234,7 +229,6 @@ namespace LexwareTool
 		/// <param name="strLexwaredatei">Name und Pfad der Lexwaredatei, die gelesen wird</param>
 		public string ImportDateiAuswahl(string strImportdatei, string strLexwaredatei)
 		{
-			StackTrace st = new StackTrace();
 			string stringReturn;
 
 			// The two paths are compared as plain strings, so two different spellings of the same
@@ -272,7 +266,6 @@ namespace LexwareTool
 		/// <param name="strLexwaredatei">Name und Pfad der Lexwaredatei, die gelesen wird</param>
 		public string ExportDateiAuswahl(string strImportdatei, string strLexwaredatei)
 		{
-			StackTrace st = new StackTrace();
 			string stringReturn;
 
 			// Returns "korrekt" only when the export file's layout is valid, an import path is set
@@ -338,7 +331,7 @@ namespace LexwareTool
 						}
 					}
 				}
-				catch (FileNotFoundException e)
+				catch (FileNotFoundException)
 				{
 					logTechnisch.erstelleHinweismeldung(0, null, "Fehler", "Die gewählte Datei " + strLexwaredatei + " besitzt kein gültiges Format", DateTime.Now, "T", 2);
 					stringReturn = "Die ausgewählte Datei existiert nicht";
@@ -379,9 +372,9 @@ namespace LexwareTool
 				// line.
 				while(!string.IsNullOrEmpty(strZeile))
 				{
-					int iAnzahlSpalten1 = strZeile.Split(';').Length;
+					int iAnzahlSpaltenZeile = strZeile.Split(';').Length;
                     // A single-field first line such as "abc" fails even when all lines match it.
-                    if (iAnzahlSpalten != iAnzahlSpalten1 || iAnzahlSpalten <= 1)
+                    if (iAnzahlSpalten != iAnzahlSpaltenZeile || iAnzahlSpalten <= 1)
 					{
 						blnEinlese = false;
 
