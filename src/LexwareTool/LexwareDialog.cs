@@ -93,14 +93,14 @@ namespace LexwareTool
     //Eingabe: konkrete installierte DATEV-Software (LODAS, LUG oder LUGLODAS);
     //         bei null wird die Angabe aus den globalen Einstellungen verwendet
     //Ausgabe: keine (die erforderlichen Felder werden angepasst)
-    public LexwareDialog(string strArgument1)
+    public LexwareDialog(string strSoftwareVorgabe)
     {
       //Konstruktor
       string strInstallierteSoftware = "";
 
-      if (strArgument1 != null)
+      if (strSoftwareVorgabe != null)
       {
-        strInstallierteSoftware = strArgument1;
+        strInstallierteSoftware = strSoftwareVorgabe;
       }
       else
       {
@@ -1014,8 +1014,8 @@ namespace LexwareTool
         //Versionsnummer (nach Konfiguration) im Titel setzen
         private void setzeVersionsnummer()
         {
-            FileVersionInfo fileVersion0 = FileVersionInfo.GetVersionInfo(Application.ExecutablePath);
-            Text = Text + fileVersion0.FileVersion.Substring(0,3);
+            FileVersionInfo fileVersion = FileVersionInfo.GetVersionInfo(Application.ExecutablePath);
+            Text = Text + fileVersion.FileVersion.Substring(0,3);
         }
 
 
@@ -1035,12 +1035,11 @@ namespace LexwareTool
             if (Globals.strErstabrechnung != "")
             {
                 this.txt_DatumErsteAbrechnung.Text = Globals.strErstabrechnung;
-                // Characters 3 to 6 hold the year, even though the local is named month. The name
-                // year below holds the month, so new DateTime receives the year first and then the
-                // month, as it expects.
-                int month = int.Parse(this.txt_DatumErsteAbrechnung.Text.Substring(3, 4));
-                int year = int.Parse(this.txt_DatumErsteAbrechnung.Text.Substring(0, 2));
-                this.m_DatumErsteAbrechnung = new DateTime(month, year, 1);
+                // The stored text has the form MM/JJJJ: characters 3 to 6 hold the year, the first
+                // two the month.
+                int year = int.Parse(this.txt_DatumErsteAbrechnung.Text.Substring(3, 4));
+                int month = int.Parse(this.txt_DatumErsteAbrechnung.Text.Substring(0, 2));
+                this.m_DatumErsteAbrechnung = new DateTime(year, month, 1);
             }
         }
 
