@@ -66,7 +66,7 @@ namespace LexwareTool {
                 tr = new StreamReader(Globals.strKonfigDir + "\\" + Globals.strMetaDatei, System.Text.Encoding.Default, true);
                 sw = new StreamWriter(Globals.strDatenDir + "\\xmltemplate.xml", false, System.Text.Encoding.Default);
 
-                XDocument xDocument1 = XDocument.Load(tr);
+                XDocument xMetadatei = XDocument.Load(tr);
                 
                 // The template is emitted as raw text lines, not built as an XDocument; the labels
                 // and default values are escaped with SecurityElement.Escape, every other inserted
@@ -78,8 +78,8 @@ namespace LexwareTool {
 
 	            // Each child of the metadata root becomes exactly one datensatz, in the same
 	            // order. erstellenXMLDatei depends on that order, because it compares each record
-	            // with the one before it (prefelement).
-	            foreach(XElement datensatz in xDocument1.Element("root").Elements())
+	            // with the one before it (vorherigerDatensatz).
+	            foreach(XElement datensatz in xMetadatei.Element("root").Elements())
                 {
                     // Concatenating the XAttribute itself, not its Value, inserts its XML form, so
                     // id 7 produces the comment "<!-- Datensatz id="7"-->". A missing id attribute
@@ -288,27 +288,27 @@ namespace LexwareTool {
             try
             {
                 // Holds the header's column count; every data row must have the same length.
-                int zaehler = 0;
+                int anzahlSpalten = 0;
 
                 // Reads the file written by erstelleXMLTemplate, so that method must have
                 // succeeded first.
                 tr = new StreamReader(Globals.strDatenDir + "\\xmltemplate.xml", System.Text.Encoding.Default, true);
-                XDocument xDocument1 = XDocument.Load(tr);
+                XDocument xDaten = XDocument.Load(tr);
                 // Replacing the declaration makes the saved xmldaten.xml declare iso-8859-1 with
                 // standalone="yes", matching the template header.
-                XDeclaration dek = new XDeclaration("1.0", "iso-8859-1", "yes");
-                xDocument1.Declaration = dek;
+                XDeclaration deklaration = new XDeclaration("1.0", "iso-8859-1", "yes");
+                xDaten.Declaration = deklaration;
                 // The first node is the root transformationsdaten, because the template's
                 // Datensatz comments sit inside the root; Elements() below skips those comments
                 // and yields only datensatz elements.
-                XElement xElement1 = (XElement)xDocument1.FirstNode;
+                XElement xWurzel = (XElement)xDaten.FirstNode;
                 // Holds the previously processed datensatz, so that a record in a combined field
                 // can add a date to a preceding "Gueltig_ab" record; it is assigned at the end of
                 // each outer iteration.
-                XElement prefelement = null;
+                XElement vorherigerDatensatz = null;
  
 
-                foreach (XElement datensatz in xElement1.Elements())
+                foreach (XElement datensatz in xWurzel.Elements())
                 {
                     // The per-record row counter restarts at 0, so the inhalt ids of each record
                     // count 1, 2, 3, and so on independently of other records.
@@ -353,15 +353,15 @@ namespace LexwareTool {
                     // the header row is fetched again for each row.
                     for (int i = 1; i < alLexwareDaten.Count; i++)
                     {
-                        string[] strTabelle = (string[])alLexwareDaten[0];
-                        zaehler = strTabelle.Length;
+                        string[] strKopfzeile = (string[])alLexwareDaten[0];
+                        anzahlSpalten = strKopfzeile.Length;
 
                         for (int k = 0; k < ((string[])alLexwareDaten[i]).Length; k++)
                         {
                             // The length check runs inside the column loop, so a row of a
                             // different length aborts the whole method with BenutzerException. A
                             // row with zero columns never enters the loop and so passes unchecked.
-                            if (zaehler != ((string[])alLexwareDaten[i]).Length)
+                            if (anzahlSpalten != ((string[])alLexwareDaten[i]).Length)
                             {
                                 throw new BenutzerException("Die Datensätze weisen eine ungleiche Anzahl an Elementen auf. Dadurch können die Daten nicht sinnvoll importiert werden");
                             }
@@ -370,24 +370,24 @@ namespace LexwareTool {
                            
                             // Picks up the metadaten element, because the template writes it first
                             // and all inhalt inserts go after it, never before it.
-                            XElement kind1 = datensatz.Elements().First<XElement>();
+                            XElement metadaten = datensatz.Elements().First();
 
                             // Stores the number of data rows on the root for
                             // fachlicheDatentransformation, which parses it. With only a header
                             // row no data row is visited, so the attribute is never set.
-                            xElement1.SetAttributeValue("anzahl_ds", alLexwareDaten.Count - 1);
+                            xWurzel.SetAttributeValue("anzahl_ds", alLexwareDaten.Count - 1);
 
                             // A column feeds a record only when the header text equals the
                             // record's source label exactly; empty header cells never match. A
                             // record with no matching column gets no inhalt from this loop, and
                             // duplicate header labels each add an inhalt with the next counter
                             // value.
-                            if (kind1.Element("bezeichnungLexware").Value == strTabelle[k] && strTabelle[k] != "")
+                            if (metadaten.Element("bezeichnungLexware").Value == strKopfzeile[k] && strKopfzeile[k] != "")
                             {
                                 // The cleaned value is written back into zeile, which is the same
                                 // array held in alLexwareDaten, so the caller's row data is
                                 // changed as well.
-                                if (strTabelle[k] == "Personalnr.")
+                                if (strKopfzeile[k] == "Personalnr.")
                                 {
                                     //dient dazu, nur zahlende in der Personalnummer zu belassen und Buchstaben, Sonderzeichen etc. zu entfernen
                                     char[] chrZeichenkette = zeile[k].ToCharArray();
@@ -412,20 +412,20 @@ namespace LexwareTool {
 								// Replace makes a single left-to-right pass, so each pair of
 								// spaces collapses once: four spaces become two, and three spaces
 								// become two.
-								kind1.AddAfterSelf(new XElement("inhalt", new XAttribute("datensatzid", dsZaehler), zeile[k].Replace("  ", " ")));
+								metadaten.AddAfterSelf(new XElement("inhalt", new XAttribute("datensatzid", dsZaehler), zeile[k].Replace("  ", " ")));
                                
 
                                 //Auf neue Feldgruppe prüfen um die Inhalte der Feldgruppen ggf. zu ändern und alle Inhalte in der korrekten Reihenfolge im XML Dokument zu haben.
-                                if (kind1.Element("bezeichnungLuG").Attribute("kombifeld").Value != "null")
+                                if (metadaten.Element("bezeichnungLuG").Attribute("kombifeld").Value != "null")
                                 {
 
                                     // Only records whose kombifeld is not the text "null" take
                                     // part in the "Gueltig_ab" backfill.
-                                    string strKomb = kind1.Element("bezeichnungLuG").Attribute("kombifeld").Value;
+                                    string strKomb = metadaten.Element("bezeichnungLuG").Attribute("kombifeld").Value;
                                     
                                     //Prüfen ob aus dem vorherigen Element das neue entsteht
-                                    if (prefelement.Element("metadaten").Element("bezeichnungLuG").Attribute("kombifeld").Value == strKomb &&
-                                        prefelement.Element("metadaten").Element("bezeichnungLuG").Value == "Gueltig_ab" &&
+                                    if (vorherigerDatensatz.Element("metadaten").Element("bezeichnungLuG").Attribute("kombifeld").Value == strKomb &&
+                                        vorherigerDatensatz.Element("metadaten").Element("bezeichnungLuG").Value == "Gueltig_ab" &&
                                         zeile[k].Trim() != "")
                                     {
                                         // When the preceding record belongs to the same combined
@@ -439,7 +439,7 @@ namespace LexwareTool {
                                             monat = "0" + DatumErsteAbrechnung.Month;
                                         else
                                             monat = "" + DatumErsteAbrechnung.Month;
-                                        prefelement.Element("metadaten").AddAfterSelf(new XElement("inhalt", new XAttribute("datensatzid", dsZaehler), monat + "/" + DatumErsteAbrechnung.Year));
+                                        vorherigerDatensatz.Element("metadaten").AddAfterSelf(new XElement("inhalt", new XAttribute("datensatzid", dsZaehler), monat + "/" + DatumErsteAbrechnung.Year));
                                     }
                                 }
                                 // Code Ende
@@ -449,7 +449,7 @@ namespace LexwareTool {
                     }
                     // Set only after all rows of the record are processed, so during the next
                     // record it refers to this one.
-                    prefelement = datensatz;
+                    vorherigerDatensatz = datensatz;
 
                 }
                 
@@ -457,7 +457,7 @@ namespace LexwareTool {
                 // in the data directory is overwritten each run.
                 tr.Close();
                 StreamWriter swwriter = new StreamWriter(Globals.strDatenDir + "\\xmldaten.xml", false, System.Text.Encoding.Default);
-                xDocument1.Save(swwriter);
+                xDaten.Save(swwriter);
                 swwriter.Flush();
                 swwriter.Close();
 
@@ -466,10 +466,10 @@ namespace LexwareTool {
                 if (strSoftware == "LuG")
                 {
                     //Änderung bei Lug: fehlende Feldgruppen in die xmldaten datei einfügen
-                    prefelement = null;
+                    vorherigerDatensatz = null;
                    
                    
-                    XElement xEle = XElement.Load(Globals.strDatenDir + "\\xmldaten.xml");
+                    XElement datenXMLTree = XElement.Load(Globals.strDatenDir + "\\xmldaten.xml");
                     
                     ArrayList alFeldgruppenIDs = new ArrayList();
                     string strFeldgruppenID = null;
@@ -477,7 +477,7 @@ namespace LexwareTool {
                     // inhalt elements always follow metadaten, an empty record ends with
                     // metadaten. Empty inhalt values still serialize with an end tag, so they
                     // count as filled. Group id "0" is excluded.
-                    foreach (XElement element in xEle.Elements())
+                    foreach (XElement element in datenXMLTree.Elements())
                     {
                         //Überprüfung um internen Check zu umgehen 
                         if (element.Element("metadaten").Element("feldgruppe").Attribute("id").Value != strFeldgruppenID &&
@@ -497,7 +497,7 @@ namespace LexwareTool {
                     // order as above.
                     foreach (string strID in alFeldgruppenIDs.ToArray())
                     {
-                        foreach (XElement element in xEle.Elements())
+                        foreach (XElement element in datenXMLTree.Elements())
                         {
                             if (element.Element("metadaten").Element("feldgruppe").Attribute("id").Value == strID)
                             {
@@ -515,7 +515,7 @@ namespace LexwareTool {
                     }
 
                     //Änderung Ende
-                    xEle.Save(Globals.strDatenDir + "\\xmldaten.xml");
+                    datenXMLTree.Save(Globals.strDatenDir + "\\xmldaten.xml");
                 }
 
                 // Logged only after both the main save and, for LuG, the post-pass save have
@@ -721,12 +721,12 @@ namespace LexwareTool {
                 // source label and a target label.
                 XElement zuordXMLtree = XElement.Load(Globals.strKonfigDir + "\\zuordnung.xml");
                 XElement datenXMLTree = XElement.Load(Globals.strDatenDir + "\\xmldaten.xml");
-                XElement geheimnis = zuordXMLtree.Element("zuordnungsdaten");
+                XElement zuordnungsdaten = zuordXMLtree.Element("zuordnungsdaten");
 
                 // The row count comes from the anzahl_ds attribute set by erstellenXMLDatei, so
                 // that method must have run. If the attribute is missing, the resulting
                 // NullReferenceException ends in the SystemException branch.
-                Datentransformation odt = new Datentransformation(int.Parse(datenXMLTree.Attribute("anzahl_ds").Value), Globals.strKonfigDir + "\\zuordnung.xml", logTechnisch);
+                Datentransformation datentransformation = new Datentransformation(int.Parse(datenXMLTree.Attribute("anzahl_ds").Value), Globals.strKonfigDir + "\\zuordnung.xml", logTechnisch);
                
                 int prozesszaehler = 1;
 
@@ -742,7 +742,7 @@ namespace LexwareTool {
                         // replaces every inhalt equal to a pair's source label with its target
                         // label. Pairs apply one after another to the updated values, so pairs A
                         // to B and B to C turn "A" into "C".
-                        foreach (XElement z in geheimnis.Elements())
+                        foreach (XElement z in zuordnungsdaten.Elements())
                         {
                             if (z.Attribute("bezeichnung").Value == element.Element("metadaten").Element("transformationLODAS").Value)
                             {
@@ -764,7 +764,7 @@ namespace LexwareTool {
                     // selects at most one of the two blocks.
                     if (int.Parse(element.Element("metadaten").Element("transformationLuG").Attribute("flag").Value) == 1 && strSoftwaresystem == "LuG")
                     {
-                        foreach (XElement z in geheimnis.Elements())
+                        foreach (XElement z in zuordnungsdaten.Elements())
                         {
                             if (z.Attribute("bezeichnung").Value == element.Element("metadaten").Element("transformationLuG").Value)
                             {
@@ -794,45 +794,45 @@ namespace LexwareTool {
                     
                     foreach (XElement transform in element.Element("metadaten").Elements("transform"))   
                     {
-                        // A step runs only if odt.datensatzRelevant accepts it for the selected
-                        // system and odt.inhalteVorhanden finds content in the record. Each step
-                        // receives its transformWert and the entire tree, so it can read and
-                        // change other records.
-                        if (odt.datensatzRelevant(transform, strSoftwaresystem) && (odt.inhalteVorhanden(element)))
+                        // A step runs only if datentransformation.datensatzRelevant accepts it for
+                        // the selected system and datentransformation.inhalteVorhanden finds content
+                        // in the record. Each step receives its transformWert and the entire tree,
+                        // so it can read and change other records.
+                        if (datentransformation.datensatzRelevant(transform, strSoftwaresystem) && (datentransformation.inhalteVorhanden(element)))
                         {
                             // Most actions fire only on the transform with nummer "1"; "ersetzen"
                             // fires whatever its nummer. Ids "0" and "transform" match none of
                             // these branches.
                             if (transform.Attribute("id").Value == "konkat" && transform.Attribute("nummer").Value =="1")
                             {
-                                odt.konkat(transform.Value, datenXMLTree);
+                                datentransformation.konkat(transform.Value, datenXMLTree);
                             }
 
                             if (transform.Attribute("id").Value == "ersetzen")
                             {
-                                odt.ersetzen(transform.Value, datenXMLTree);
+                                datentransformation.ersetzen(transform.Value, datenXMLTree);
                             }
 
                             if (transform.Attribute("id").Value == "multipliziere" && transform.Attribute("nummer").Value == "1")
                             {
-                                odt.arithmetischeOperation(transform.Value, datenXMLTree, transform.Attribute("id").Value, strSoftwaresystem);
+                                datentransformation.arithmetischeOperation(transform.Value, datenXMLTree, transform.Attribute("id").Value, strSoftwaresystem);
                             }
 
                             if (transform.Attribute("id").Value == "subtrahieren" && transform.Attribute("nummer").Value == "1")
                             {
-                                odt.arithmetischeOperation(transform.Value, datenXMLTree, transform.Attribute("id").Value, strSoftwaresystem);
+                                datentransformation.arithmetischeOperation(transform.Value, datenXMLTree, transform.Attribute("id").Value, strSoftwaresystem);
                             }
                             if (transform.Attribute("id").Value == "split" && transform.Attribute("nummer").Value == "1")
                             {
-                                odt.split(transform.Value, datenXMLTree);
+                                datentransformation.split(transform.Value, datenXMLTree);
                             }
                             if (transform.Attribute("id").Value == "split2" && transform.Attribute("nummer").Value == "1")
                             {
-                                odt.split_zeichenkette(transform.Value, datenXMLTree);
+                                datentransformation.split_zeichenkette(transform.Value, datenXMLTree);
                             }
                             if (transform.Attribute("id").Value == "auffuellen" && transform.Attribute("nummer").Value == "1")
                             {
-                                odt.zeichenAuffuellen(transform.Value, datenXMLTree);
+                                datentransformation.zeichenAuffuellen(transform.Value, datenXMLTree);
                             }
                         }
                     }
@@ -872,7 +872,7 @@ namespace LexwareTool {
                     {
                         foreach (XElement transform in element.Element("metadaten").Elements("transform"))
                         {
-                            if (odt.datensatzRelevant(transform, strSoftwaresystem) && (odt.inhalteVorhanden(element)))
+                            if (datentransformation.datensatzRelevant(transform, strSoftwaresystem) && (datentransformation.inhalteVorhanden(element)))
                             {
                                 //Transform Elementunterscheidung
                                 if (transform.Attribute("id").Value == "transform")
@@ -883,7 +883,7 @@ namespace LexwareTool {
                                     {
                                         if (transform.Attribute("nummer").Value == "1" && int.Parse(transform.Value) == i)
                                             {
-                                                odt.transformieren(transform.Value, datenXMLTree, strSoftwaresystem);
+                                                datentransformation.transformieren(transform.Value, datenXMLTree, strSoftwaresystem);
                                                 Datenverarbeitung.ProgressBarSchritt(1, progressBar, lblProgressbezeichnung, "Daten werden verarbeitet..." + "Transformation des Datenelementes " + prozesszaehler + " " + element.Element("metadaten").Element("bezeichnungLexware").Value);
                                             }
                                     }
@@ -895,19 +895,17 @@ namespace LexwareTool {
                 }
 
                 //Bereinigung der Mandantenstammdaten.
-                prozesszaehler = 0;
                 // Only "MPD" records go through bereinigeMandantenstammdaten. The tree is saved
                 // after every record, so the last save holds the final state.
                 foreach (XElement element in datenXMLTree.Elements())
                 {
                     if (element.Element("metadaten").Element("bezeichnungLexware").Attribute("ArtDerDaten").Value == "MPD")
                     {
-                        odt.bereinigeMandantenstammdaten(element);
+                        datentransformation.bereinigeMandantenstammdaten(element);
                     }
 
                     Datenverarbeitung.ProgressBarSchritt(1, progressBar, lblProgressbezeichnung, "Daten werden verarbeitet...Verarbeitung Stammdaten");
                     datenXMLTree.Save(Globals.strDatenDir + "\\xmldaten.xml");
-                    prozesszaehler++;
                 }
 
                 // Logged only after all three stages completed without an exception.
@@ -995,12 +993,12 @@ namespace LexwareTool {
             {
                 // These two act as 0/1 flags recording whether id 0 was seen, so at most 1 is ever
                 // subtracted.
-                int intPersonalnummer = 0;
-                int intMandantenNummer = 0;
+                int intFeldgruppeNull = 0;
+                int intTabelleNull = 0;
                 // Both flags start true and are reset to true after each comparison, so every
                 // record is checked on its own.
-                bool neu = true;
-                bool neu2 = true;
+                bool neueTabelle = true;
+                bool neueFeldgruppe = true;
                 XElement datenXMLTree = XElement.Load(Globals.strDatenDir + "\\xmldaten.xml");
 
                 ArrayList alFeldgruppen = new ArrayList();
@@ -1015,12 +1013,12 @@ namespace LexwareTool {
 
                     if (intTabelle == 0)
                     {
-                        intMandantenNummer = 1;
+                        intTabelleNull = 1;
                     }
 
                     if (intFeldgruppe == 0)
                     {
-                        intPersonalnummer = 1;
+                        intFeldgruppeNull = 1;
                     }
                     // The first record seeds both lists; every later id is searched linearly and
                     // added only when not already present.
@@ -1035,36 +1033,36 @@ namespace LexwareTool {
                         {
                             if (intFeldgruppe == int.Parse(alFeldgruppen[i].ToString()))
                             {
-                                neu2 = false;
+                                neueFeldgruppe = false;
                             }
                         }
                         for (int i = 0; i < alTabellen.Count; i++)
                         {
                             if (intTabelle == int.Parse(alTabellen[i].ToString()))
                             {
-                                neu = false;
+                                neueTabelle = false;
                             }
                         }
-                        if (neu)
+                        if (neueTabelle)
                         {
                             alTabellen.Add(intTabelle);
                         }
-                        if (neu2)
+                        if (neueFeldgruppe)
                         {
                             alFeldgruppen.Add(intFeldgruppe);
                         }
-                        neu = true;
-                        neu2 = true;
+                        neueTabelle = true;
+                        neueFeldgruppe = true;
                     }
                 }
                 // The result can be 0 for valid data, and every failure below also returns 0.
                 if (strSoftware == "LODAS")
                 {
-                    return (alTabellen.Count - intMandantenNummer);
+                    return (alTabellen.Count - intTabelleNull);
                 }
                 else
                 {
-                    return (alFeldgruppen.Count - intPersonalnummer);
+                    return (alFeldgruppen.Count - intFeldgruppeNull);
                 }
             }
             catch (XmlException e)
