@@ -143,8 +143,7 @@ namespace LexwareTool
                     string strDatensatzBezeichnung = getPersonalnummer(meldung.iDatensatzID);
 
 
-                    int meldunG = (int)meldung.iMeldungID;
-                    switch (meldunG)
+                    switch (meldung.iMeldungID)
                     {
                         case 1:
                             m_logdatei.WriteLine(meldung.dtZeitpunkt.ToString() + " " + meldung.strTyp + ":\t" + meldung.strGrund);
@@ -355,7 +354,7 @@ namespace LexwareTool
                 System.Xml.Linq.XDocument meta = System.Xml.Linq.XDocument.Load(tr);
                 // On an exception the name stays null and the reader is closed below. In that case
                 // the mapping loop finds no match.
-                m_strPersonalnummer_Bezeichnung = meta.Element("root").Attribute("personalnummer").Value; ;
+                m_strPersonalnummer_Bezeichnung = meta.Element("root").Attribute("personalnummer").Value;
                 tr.Close();
             }
             catch (FileNotFoundException ex)
@@ -417,10 +416,10 @@ namespace LexwareTool
             // earliest entry.
             for (int i = 0; i < m_alDatensatz_PersNrZuordnung.Count; i++)
             {
-                PersonDatensatz DZo = (PersonDatensatz)m_alDatensatz_PersNrZuordnung[i];
-                if (DZo.iDatensatzNummer == iDatensatznummer)
+                PersonDatensatz person = (PersonDatensatz)m_alDatensatz_PersNrZuordnung[i];
+                if (person.iDatensatzNummer == iDatensatznummer)
                 {
-                    return DZo.strPersonalnummer;
+                    return person.strPersonalnummer;
                 }
             }
             return null;
@@ -505,12 +504,12 @@ namespace LexwareTool
         {
             for (int i = 0; i < m_alDatensatz_FeldZuordnung.Count; i++)
             {
-                FeldbezeichnungDatensatz DZo = (FeldbezeichnungDatensatz)m_alDatensatz_FeldZuordnung[i];
+                FeldbezeichnungDatensatz feld = (FeldbezeichnungDatensatz)m_alDatensatz_FeldZuordnung[i];
                 // The lookup uses the target-software value stored in strBezeichnung. It returns
                 // null when nothing matches, which gives "Im Feld ''" in the type 11 text.
-                if (DZo.strBezeichnung == strFeldbezeichnung)
+                if (feld.strBezeichnung == strFeldbezeichnung)
                 {
-                    return DZo.strFeldname;
+                    return feld.strFeldname;
                 }
             }
             return null;
@@ -524,10 +523,10 @@ namespace LexwareTool
         {
             for (int i = 0; i < m_alDatensatz_FeldZuordnung.Count; i++)
             {
-                FeldbezeichnungDatensatz DZo = (FeldbezeichnungDatensatz)m_alDatensatz_FeldZuordnung[i];
-                if (DZo.strLexware == strFeldbezeichnung)
+                FeldbezeichnungDatensatz feld = (FeldbezeichnungDatensatz)m_alDatensatz_FeldZuordnung[i];
+                if (feld.strLexware == strFeldbezeichnung)
                 {
-                    return DZo.strFeldname;
+                    return feld.strFeldname;
                 }
             }
             return null;

@@ -37,7 +37,7 @@ namespace LexwareTool
                 // declares iso-8859-1; both must agree, or characters outside ASCII are misread
                 // when the template is loaded.
                 textwriter = new StreamWriter(Globals.strDatenDir + "\\xmltemplate.xml",false ,System.Text.Encoding.Default);
-                XDocument XMLDocument = (XDocument)XDocument.Load(txtreader);
+                XDocument xMetadatei = XDocument.Load(txtreader);
 
                 // The XML declaration is written by hand, so the stream writer must not emit its
                 // own; StreamWriter adds none for Encoding.Default.
@@ -46,11 +46,11 @@ namespace LexwareTool
 
                 // Each child of "root" becomes one "datensatz"; every attribute read below must
                 // exist on it, or Value on a null attribute throws and the template is abandoned.
-                foreach (XElement root in XMLDocument.Element("root").Elements())
+                foreach (XElement datensatz in xMetadatei.Element("root").Elements())
                 {
                     // Attribute() with ToString yields name="value", so the comment reads like
                     // <!-- Datensatz id="7"-->.
-                    textwriter.WriteLine("<!-- Datensatz " + root.Attribute("id") + "-->");
+                    textwriter.WriteLine("<!-- Datensatz " + datensatz.Attribute("id") + "-->");
                     textwriter.WriteLine("");
 
                     textwriter.WriteLine("<datensatz>");
@@ -59,63 +59,63 @@ namespace LexwareTool
                     // The labels and default values are escaped with SecurityElement.Escape, so
                     // ampersands, quotes and angle brackets do not break the template.
                     textwriter.WriteLine("\t\t<bezeichnungLODAS defaultwert=\"" +
-                                            SecurityElement.Escape(root.Attribute("LODASdefault").Value) +
+                                            SecurityElement.Escape(datensatz.Attribute("LODASdefault").Value) +
                                             "\">" +
-                                            SecurityElement.Escape(root.Attribute("LODASwert").Value) +
+                                            SecurityElement.Escape(datensatz.Attribute("LODASwert").Value) +
                                             "</bezeichnungLODAS>");
                     // The target elements carry the combined field markers as attributes so later
                     // steps can read them without consulting the metadata again.
                     textwriter.WriteLine("\t\t<bezeichnungLuG unterkombifeld=\"" +
-                                            SecurityElement.Escape(root.Attribute("LuGunterkombifeld").Value) +
+                                            SecurityElement.Escape(datensatz.Attribute("LuGunterkombifeld").Value) +
                                             "\" kombifeld=\"" + 
-                                            SecurityElement.Escape(root.Attribute("LuGkombifeld").Value) +
+                                            SecurityElement.Escape(datensatz.Attribute("LuGkombifeld").Value) +
                                             "\">" +
-                                            SecurityElement.Escape(root.Attribute("LuGwert").Value) +
+                                            SecurityElement.Escape(datensatz.Attribute("LuGwert").Value) +
                                             "</bezeichnungLuG>");
                     // Only "MPD" records carry a standardwert; bereinigeMandantenstammdaten later
                     // acts on the same "MPD" marker.
-                    if (root.Attribute("art_der_daten").Value == "MPD")
+                    if (datensatz.Attribute("art_der_daten").Value == "MPD")
                     {
                         textwriter.WriteLine("\t\t<bezeichnungLexware ArtDerDaten=\"" +
-                                root.Attribute("art_der_daten").Value +
+                                datensatz.Attribute("art_der_daten").Value +
                                 "\" standardwert=\"" +
-                                SecurityElement.Escape(root.Attribute("standardwert").Value) +
+                                SecurityElement.Escape(datensatz.Attribute("standardwert").Value) +
                                 "\">" +
-                                SecurityElement.Escape(root.Attribute("BezeichnungLexware").Value) +
+                                SecurityElement.Escape(datensatz.Attribute("BezeichnungLexware").Value) +
                                 "</bezeichnungLexware>");
                     }
                     else
                     {
                         textwriter.WriteLine("\t\t<bezeichnungLexware ArtDerDaten=\"" +
-                                root.Attribute("art_der_daten").Value +
+                                datensatz.Attribute("art_der_daten").Value +
                                 "\">" +
-                                SecurityElement.Escape(root.Attribute("BezeichnungLexware").Value) +
+                                SecurityElement.Escape(datensatz.Attribute("BezeichnungLexware").Value) +
                                 "</bezeichnungLexware>");
                     }
                     // The feldgruppe id is parsed as int in anzahlSatzbeschreibungen, so FeldID
                     // must be numeric, with 0 meaning no field group.
                     textwriter.WriteLine("\t\t<feldgruppe id = \"" +
-                                            root.Attribute("FeldID").Value +
+                                            datensatz.Attribute("FeldID").Value +
                                             "\">" +
-                                            root.Attribute("FeldGruppe").Value +
+                                            datensatz.Attribute("FeldGruppe").Value +
                                             "</feldgruppe>");
                     // The lodasTabelle id is parsed as int in anzahlSatzbeschreibungen, so
                     // LodasTabelleNr must be numeric, with 0 meaning no table.
                     textwriter.WriteLine("\t\t<lodasTabelle id=\"" +
-                                            root.Attribute("LodasTabelleNr").Value +
+                                            datensatz.Attribute("LodasTabelleNr").Value +
                                             "\">" +
-                                            root.Attribute("LodasTabelle").Value +
+                                            datensatz.Attribute("LodasTabelle").Value +
                                             "</lodasTabelle>");
                     //----Transformationen LODAS/LuG----
-                    if (root.Attribute("LODAStransform").Value == "1")
+                    if (datensatz.Attribute("LODAStransform").Value == "1")
                     {
                         // With flag "1" the element text repeats LODASwert;
                         // fachlicheDatentransformation matches that text against the "bezeichnung"
                         // of a mapping in zuordnung.xml.
                         textwriter.WriteLine("\t\t<transformationLODAS flag=\"" +
-                                                root.Attribute("LODAStransform").Value +
+                                                datensatz.Attribute("LODAStransform").Value +
                                                 "\">" +
-                                                SecurityElement.Escape(root.Attribute("LODASwert").Value) +
+                                                SecurityElement.Escape(datensatz.Attribute("LODASwert").Value) +
                                                 "</transformationLODAS>");
                     }
                     else
@@ -123,28 +123,28 @@ namespace LexwareTool
                         // The element is always written, even when empty, because
                         // fachlicheDatentransformation parses its flag for every record.
                         textwriter.WriteLine("\t\t<transformationLODAS flag=\"" +
-                                                root.Attribute("LODAStransform").Value +
+                                                datensatz.Attribute("LODAStransform").Value +
                                                 "\"></transformationLODAS>");
                     }
                     // Same rule as for LODAS: the text is the mapping name looked up in
                     // zuordnung.xml when the flag is "1".
-                    if (root.Attribute("LuGtransform").Value == "1")
+                    if (datensatz.Attribute("LuGtransform").Value == "1")
                     {
                         textwriter.WriteLine("\t\t<transformationLuG flag=\"" +
-                                                root.Attribute("LuGtransform").Value +
+                                                datensatz.Attribute("LuGtransform").Value +
                                                 "\">" +
-                                                SecurityElement.Escape(root.Attribute("LuGwert").Value) +
+                                                SecurityElement.Escape(datensatz.Attribute("LuGwert").Value) +
                                                 "</transformationLuG>");
                     }
                     else
                     {
                         // Always written so that the LuG flag can be parsed for every record.
                         textwriter.WriteLine("\t\t<transformationLuG flag=\"" +
-                                                root.Attribute("LuGtransform").Value +
+                                                datensatz.Attribute("LuGtransform").Value +
                                                 "\"></transformationLuG>");
                     }
                     //----Transformationen----
-                    if (root.Attribute("system1").Value == "")
+                    if (datensatz.Attribute("system1").Value == "")
 	                {
                         textwriter.WriteLine("\t\t<transform system=\"\" id=\"0\"></transform>");
 	                }
@@ -152,141 +152,141 @@ namespace LexwareTool
                     {
                         // Only arithmetic actions carry a defaultwert attribute; the other actions
                         // have none in the metadata.
-                        if (root.Attribute("aktion1").Value == "subtrahieren" || root.Attribute("aktion1").Value == "multipliziere")
+                        if (datensatz.Attribute("aktion1").Value == "subtrahieren" || datensatz.Attribute("aktion1").Value == "multipliziere")
                         {
                             textwriter.WriteLine("\t\t<transform system=\""    + 
-                                root.Attribute("system1").Value         +
+                                datensatz.Attribute("system1").Value         +
                                 "\" id=\""                              +
-                                root.Attribute("aktion1").Value         + 
+                                datensatz.Attribute("aktion1").Value         + 
                                 "\" nummer=\""                          +
-                                root.Attribute("nummer1").Value         +
+                                datensatz.Attribute("nummer1").Value         +
                                 "\" typ=\""                             +
-                                root.Attribute("typ1").Value            +
+                                datensatz.Attribute("typ1").Value            +
                                 "\" defaultwert=\""                     +
-                                root.Attribute("defaultwert1").Value    +
+                                datensatz.Attribute("defaultwert1").Value    +
                                 "\">"                                   +
-                                root.Attribute("transformWert1").Value  +
+                                datensatz.Attribute("transformWert1").Value  +
                                 "</transform>");   
                         }
                         else
                         {
                             textwriter.WriteLine("\t\t<transform system=\""+ 
-                                root.Attribute("system1").Value         +
+                                datensatz.Attribute("system1").Value         +
                                 "\" id=\""                              +
-                                root.Attribute("aktion1").Value         + 
+                                datensatz.Attribute("aktion1").Value         + 
                                 "\" nummer=\""                          +
-                                root.Attribute("nummer1").Value         +
+                                datensatz.Attribute("nummer1").Value         +
                                 "\" typ=\""                             +
-                                root.Attribute("typ1").Value            +
+                                datensatz.Attribute("typ1").Value            +
                                 "\">"                                   +
-                                root.Attribute("transformWert1").Value  +
+                                datensatz.Attribute("transformWert1").Value  +
                                 "</transform>");   
                         }
                         
                         // The presence check searches the whole serialized element text, so
                         // "aktion2" anywhere, including inside a value, counts as present; aktion2
                         // itself must then exist or Value throws.
-                        if (root.ToString().Contains("aktion2"))
+                        if (datensatz.ToString().Contains("aktion2"))
                         {
-                            if (root.Attribute("aktion2").Value == "subtrahieren" || root.Attribute("aktion2").Value == "multipliziere")
+                            if (datensatz.Attribute("aktion2").Value == "subtrahieren" || datensatz.Attribute("aktion2").Value == "multipliziere")
                             {
                                 textwriter.WriteLine("\t\t<transform system=\""    +
-                                    root.Attribute("system2").Value         +
+                                    datensatz.Attribute("system2").Value         +
                                     "\" id=\""                              +
-                                    root.Attribute("aktion2").Value         +
+                                    datensatz.Attribute("aktion2").Value         +
                                     "\" nummer=\""                          +
-                                    root.Attribute("nummer2").Value         +
+                                    datensatz.Attribute("nummer2").Value         +
                                     "\" typ=\""                             +
-                                    root.Attribute("typ2").Value            +
+                                    datensatz.Attribute("typ2").Value            +
                                     "\" defaultwert=\""                     +
-                                    root.Attribute("defaultwert2").Value    +
+                                    datensatz.Attribute("defaultwert2").Value    +
                                     "\">"                                   +
-                                    root.Attribute("transformWert2").Value  +
+                                    datensatz.Attribute("transformWert2").Value  +
                                     "</transform>");
                             }
                             else
                             {
                                 textwriter.WriteLine("\t\t<transform system=\"" +
-                                    root.Attribute("system2").Value         +
+                                    datensatz.Attribute("system2").Value         +
                                     "\" id=\""                              +
-                                    root.Attribute("aktion2").Value         +
+                                    datensatz.Attribute("aktion2").Value         +
                                     "\" nummer=\""                          +
-                                    root.Attribute("nummer2").Value         +
+                                    datensatz.Attribute("nummer2").Value         +
                                     "\" typ=\""                             +
-                                    root.Attribute("typ2").Value            +
+                                    datensatz.Attribute("typ2").Value            +
                                     "\">"                                   +
-                                    root.Attribute("transformWert2").Value  +
+                                    datensatz.Attribute("transformWert2").Value  +
                                     "</transform>");
                             }
                             
                         }
                         // Same textual presence check as for the second action; system3, nummer3,
                         // typ3 and transformWert3 must exist with it.
-                        if (root.ToString().Contains("aktion3"))
+                        if (datensatz.ToString().Contains("aktion3"))
                         {
-                            if (root.Attribute("aktion3").Value == "subtrahieren" || root.Attribute("aktion3").Value == "multipliziere")
+                            if (datensatz.Attribute("aktion3").Value == "subtrahieren" || datensatz.Attribute("aktion3").Value == "multipliziere")
                             {
                                 textwriter.WriteLine("\t\t<transform system=\""    +
-                                    root.Attribute("system3").Value         +
+                                    datensatz.Attribute("system3").Value         +
                                     "\" id=\""                              +
-                                    root.Attribute("aktion3").Value         +
+                                    datensatz.Attribute("aktion3").Value         +
                                     "\" nummer=\""                          +
-                                    root.Attribute("nummer3").Value         +
+                                    datensatz.Attribute("nummer3").Value         +
                                     "\" typ=\""                             +
-                                    root.Attribute("typ3").Value            +
+                                    datensatz.Attribute("typ3").Value            +
                                     "\" defaultwert=\""                     +
-                                    root.Attribute("defaultwert3").Value    +
+                                    datensatz.Attribute("defaultwert3").Value    +
                                     "\">"                                   +
-                                    root.Attribute("transformWert3").Value  +
+                                    datensatz.Attribute("transformWert3").Value  +
                                     "</transform>");
                             }
                             else
                             {
                                 textwriter.WriteLine("\t\t<transform system=\"" +
-                                    root.Attribute("system3").Value         +
+                                    datensatz.Attribute("system3").Value         +
                                     "\" id=\""                              +
-                                    root.Attribute("aktion3").Value         +
+                                    datensatz.Attribute("aktion3").Value         +
                                     "\" nummer=\""                          +
-                                    root.Attribute("nummer3").Value         +
+                                    datensatz.Attribute("nummer3").Value         +
                                     "\" typ=\""                             +
-                                    root.Attribute("typ3").Value            +
+                                    datensatz.Attribute("typ3").Value            +
                                     "\">"                                   +
-                                    root.Attribute("transformWert3").Value  +
+                                    datensatz.Attribute("transformWert3").Value  +
                                     "</transform>");
                             }
                          }
                         // Four action slots is the upper limit; any fifth action in the metadata
                         // is ignored.
-                        if (root.ToString().Contains("aktion4"))
+                        if (datensatz.ToString().Contains("aktion4"))
                         {
-                            if (root.Attribute("aktion4").Value == "subtrahieren" || root.Attribute("aktion4").Value == "multipliziere")
+                            if (datensatz.Attribute("aktion4").Value == "subtrahieren" || datensatz.Attribute("aktion4").Value == "multipliziere")
                             {
                                 textwriter.WriteLine("\t\t<transform system=\""    +
-                                    root.Attribute("system4").Value         +
+                                    datensatz.Attribute("system4").Value         +
                                     "\" id=\""                              +
-                                    root.Attribute("aktion4").Value         +
+                                    datensatz.Attribute("aktion4").Value         +
                                     "\" nummer=\""                          +
-                                    root.Attribute("nummer4").Value         +
+                                    datensatz.Attribute("nummer4").Value         +
                                     "\" typ=\""                             +
-                                    root.Attribute("typ4").Value            +
+                                    datensatz.Attribute("typ4").Value            +
                                     "\" defaultwert=\""                     +
-                                    root.Attribute("defaultwert4").Value    +
+                                    datensatz.Attribute("defaultwert4").Value    +
                                     "\">"                                   +
-                                    root.Attribute("transformWert4").Value  +
+                                    datensatz.Attribute("transformWert4").Value  +
                                     "</transform>");
                             }
                             else
                             {
                                 textwriter.WriteLine("\t\t<transform system=\"" +
-                                    root.Attribute("system4").Value         +
+                                    datensatz.Attribute("system4").Value         +
                                     "\" id=\""                              +
-                                    root.Attribute("aktion4").Value         +
+                                    datensatz.Attribute("aktion4").Value         +
                                     "\" nummer=\""                          +
-                                    root.Attribute("nummer4").Value         +
+                                    datensatz.Attribute("nummer4").Value         +
                                     "\" typ=\""                             +
-                                    root.Attribute("typ4").Value            +
+                                    datensatz.Attribute("typ4").Value            +
                                     "\">"                                   +
-                                    root.Attribute("transformWert4").Value  +
+                                    datensatz.Attribute("transformWert4").Value  +
                                     "</transform>");
                             }
                        }
@@ -445,10 +445,10 @@ namespace LexwareTool
                 // false.
                 int anzahl = int.Parse(xTransformData.Attribute("anzahl_ds").Value);
                 int i = 1;
-                XElement xElement = xTransformation.Element("zuordnungsdaten");
+                XElement zuordnungsdaten = xTransformation.Element("zuordnungsdaten");
                 // The total record count is passed on to Datentransformation together with the
                 // mapping file path.
-                Datentransformation xTrans = new Datentransformation(anzahl, Globals.strKonfigDir + "\\zuordnung.xml", logTechnisch);
+                Datentransformation datentransformation = new Datentransformation(anzahl, Globals.strKonfigDir + "\\zuordnung.xml", logTechnisch);
 
                 //Transformation nach Zuordnung (Abmahnungsvorlage, Beschäftigungsart, ...)
                 foreach (XElement datensatz in xTransformData.Elements())
@@ -457,24 +457,24 @@ namespace LexwareTool
                     if ((int.Parse(datensatz.Element("metadaten").Element("transformationLODAS").Attribute("flag").Value) == 1) && (strSoftwaresystem == "LODAS"))
                     {
                         //Zuordnungsdäten durchgehen
-                        foreach (XElement zuordnung in xElement.Elements())
+                        foreach (XElement zuordnung in zuordnungsdaten.Elements())
                         {
                             // A mapping applies when its "bezeichnung" equals the text written
                             // under transformationLODAS in the template.
                             if (zuordnung.Attribute("bezeichnung").Value == datensatz.Element("metadaten").Element("transformationLODAS").Value)
                             {
                                 //alle Elemente wurden analysiert
-                                foreach (XElement element in zuordnung.Elements())
+                                foreach (XElement bezeichnungKind in zuordnung.Elements())
                                 {
                                     // Iteration über die Transforamtionen
-                                    foreach (XElement zeichenkette in datensatz.Elements("inhalt"))
+                                    foreach (XElement inhaltKind in datensatz.Elements("inhalt"))
                                     {
                                         // Only whole-value matches are replaced; each matching
                                         // "inhalt" gets the target name, and later mapping entries
                                         // can map an already replaced value again.
-                                        if (element.Element("lexwarebezeichnung").Value == zeichenkette.Value)
+                                        if (bezeichnungKind.Element("lexwarebezeichnung").Value == inhaltKind.Value)
                                         {
-                                            zeichenkette.Value = element.Element("datevbezeichnung").Value;
+                                            inhaltKind.Value = bezeichnungKind.Element("datevbezeichnung").Value;
                                         }
                                     }
                                 }
@@ -486,19 +486,19 @@ namespace LexwareTool
                     if ((int.Parse(datensatz.Element("metadaten").Element("transformationLuG").Attribute("flag").Value) == 1) && (strSoftwaresystem == "LuG"))
                     {
                         //Zuordnungsdäten durchgehen
-                        foreach (XElement zuordnung in xElement.Elements())
+                        foreach (XElement zuordnung in zuordnungsdaten.Elements())
                         {
                             if (zuordnung.Attribute("bezeichnung").Value == datensatz.Element("metadaten").Element("transformationLuG").Value)
                             {
                                 //alle Elemente wurden analysiert
-                                foreach (XElement element in zuordnung.Elements())
+                                foreach (XElement bezeichnungKind in zuordnung.Elements())
                                 {
                                     // Iteration über die Transforamtionen
-                                    foreach (XElement zeichenkette in datensatz.Elements("inhalt"))
+                                    foreach (XElement inhaltKind in datensatz.Elements("inhalt"))
                                     {
-                                        if (element.Element("lexwarebezeichnung").Value == zeichenkette.Value)
+                                        if (bezeichnungKind.Element("lexwarebezeichnung").Value == inhaltKind.Value)
                                         {
-                                            zeichenkette.Value = element.Element("datevbezeichnung").Value;
+                                            inhaltKind.Value = bezeichnungKind.Element("datevbezeichnung").Value;
                                         }
                                     }
                                 }
@@ -515,37 +515,37 @@ namespace LexwareTool
                     foreach (XElement xTransform in datensatz.Element("metadaten").Elements("transform"))
                     {
                         //alle verwalteten Transformationen ausführen
-                        if ((xTrans.datensatzRelevant(xTransform, strSoftwaresystem)) && (xTrans.inhalteVorhanden(datensatz)))
+                        if ((datentransformation.datensatzRelevant(xTransform, strSoftwaresystem)) && (datentransformation.inhalteVorhanden(datensatz)))
                         {
                             // Only the transform with nummer "1" starts konkat, split, auffuellen
                             // and the arithmetic; "ersetzen" runs for every nummer.
                             if (xTransform.Attribute("id").Value == "konkat" && xTransform.Attribute("nummer").Value == "1")
                             {
-                                xTrans.konkat(xTransform.Value,xTransformData);
+                                datentransformation.konkat(xTransform.Value,xTransformData);
                             }
                             if (xTransform.Attribute("id").Value == "ersetzen")
                             {
-                                xTrans.ersetzen(xTransform.Value, xTransformData);
+                                datentransformation.ersetzen(xTransform.Value, xTransformData);
                             }
                             if (xTransform.Attribute("id").Value == "multipliziere" && xTransform.Attribute("nummer").Value == "1")
                             {
-                                xTrans.arithmetischeOperation(xTransform.Value, xTransformData, xTransform.Attribute("id").Value,strSoftwaresystem);
+                                datentransformation.arithmetischeOperation(xTransform.Value, xTransformData, xTransform.Attribute("id").Value,strSoftwaresystem);
                             }
                             if (xTransform.Attribute("id").Value == "subtrahieren" && xTransform.Attribute("nummer").Value == "1")
                             {
-                                xTrans.arithmetischeOperation(xTransform.Value, xTransformData, xTransform.Attribute("id").Value, strSoftwaresystem);
+                                datentransformation.arithmetischeOperation(xTransform.Value, xTransformData, xTransform.Attribute("id").Value, strSoftwaresystem);
                             }
                             if (xTransform.Attribute("id").Value == "split" && xTransform.Attribute("nummer").Value == "1")
                             {
-                                xTrans.split(xTransform.Value, xTransformData);
+                                datentransformation.split(xTransform.Value, xTransformData);
                             }
                             if (xTransform.Attribute("id").Value == "split2" && xTransform.Attribute("nummer").Value == "1")
                             {
-                                xTrans.split_zeichenkette(xTransform.Value, xTransformData);
+                                datentransformation.split_zeichenkette(xTransform.Value, xTransformData);
                             }
                             if (xTransform.Attribute("id").Value == "auffuellen" && xTransform.Attribute("nummer").Value == "1")
                             {
-                                xTrans.zeichenAuffuellen(xTransform.Value, xTransformData);
+                                datentransformation.zeichenAuffuellen(xTransform.Value, xTransformData);
                             }
                         }
                     }
@@ -582,7 +582,7 @@ namespace LexwareTool
                         foreach (XElement xTransform in datensatz.Element("metadaten").Elements("transform"))
                         {
                             //alle verwalteten Transformationen ausführen
-                            if ((xTrans.datensatzRelevant(xTransform, strSoftwaresystem)) && (xTrans.inhalteVorhanden(datensatz)))
+                            if ((datentransformation.datensatzRelevant(xTransform, strSoftwaresystem)) && (datentransformation.inhalteVorhanden(datensatz)))
                             {
                                 if (xTransform.Attribute("id").Value == "transform")
                                 {
@@ -592,7 +592,7 @@ namespace LexwareTool
                                     {
                                         if (xTransform.Attribute("nummer").Value == "1" && int.Parse(xTransform.Value) == j)
                                         {
-                                            xTrans.transformieren(xTransform.Value,xTransformData,strSoftwaresystem);
+                                            datentransformation.transformieren(xTransform.Value,xTransformData,strSoftwaresystem);
                                             //Fortschrittszähler
                                             Datenverarbeitung.ProgressBarSchritt(1, progressBar, lblProgressbezeichnung, "Daten werden verarbeitet..." +
                                                                                         "Transformation des Datenelementes " + i + " " + datensatz.Element("metadaten").Element("bezeichnungLexware").Value);
@@ -607,14 +607,13 @@ namespace LexwareTool
 
                 //Stammdateien für MPD verarbeiten(Leerzeichen)
                 // ------ bis hier alle Datensätze transformiert
-                i = 0;
                 foreach (XElement datensatz in xTransformData.Elements())
                 {
                     // Master data of type "MPD" is cleaned only after all transformations so the
                     // cleaning works on final values.
                     if (datensatz.Element("metadaten").Element("bezeichnungLexware").Attribute("ArtDerDaten").Value == "MPD")
                     {
-                        xTrans.bereinigeMandantenstammdaten(datensatz);
+                        datentransformation.bereinigeMandantenstammdaten(datensatz);
                     }
 
                     Datenverarbeitung.ProgressBarSchritt(1, progressBar, lblProgressbezeichnung, "Daten werden verarbeitet..." +
@@ -623,7 +622,6 @@ namespace LexwareTool
                     // Saving after each record keeps the file in step with the progress shown.
                     xTransformData.Save(Globals.strDatenDir + "\\xmldaten.xml");
 
-                    i++;
                 }
 
                 logTechnisch.erstelleHinweismeldung(0, null, "Information", "Die fachliche Datentransformation war erfolgreich", DateTime.Now, "T", 1);
@@ -689,73 +687,73 @@ namespace LexwareTool
             {
                 // The flags are 1 when some record uses id 0, so that one "0" entry is subtracted
                 // from the distinct count.
-                int intbNull = 0, intfNull = 0;
-                bool bfinden = true, bdfinden = true;
+                int intTabelleNull = 0, intFeldgruppeNull = 0;
+                bool neueTabelle = true, neueFeldgruppe = true;
 
                 XElement XMLDatei = XElement.Load(Globals.strDatenDir + "\\xmldaten.xml");
                 ArrayList alFgruppe = new ArrayList(), alTabelle = new ArrayList();
                 foreach (XElement datensatz in XMLDatei.Elements())
                 {
-                    int ifid = int.Parse(datensatz.Element("metadaten").Element("feldgruppe").Attribute("id").Value),
-                        itid = int.Parse(datensatz.Element("metadaten").Element("lodasTabelle").Attribute("id").Value);
+                    int intFeldgruppe = int.Parse(datensatz.Element("metadaten").Element("feldgruppe").Attribute("id").Value),
+                        intTabelle = int.Parse(datensatz.Element("metadaten").Element("lodasTabelle").Attribute("id").Value);
 
                     //Anzahl an sonstigen Daten ermitteln (z.b. eingetragene "0" für die feldgruppen id, Mappen / ZusatzMappen)
-                    if (itid == 0)
+                    if (intTabelle == 0)
                     {
-                        intbNull = 1;
+                        intTabelleNull = 1;
                     }
-                    if (ifid == 0)
+                    if (intFeldgruppe == 0)
                     {
-                        intfNull = 1;
+                        intFeldgruppeNull = 1;
                     }
 
                     // The first record seeds both lists; afterwards an id is added only if not yet
                     // present, keeping each list free of duplicates.
                     if (alFgruppe.Count == 0 && alTabelle.Count == 0)
                     {
-                        alFgruppe.Add(ifid);
-                        alTabelle.Add(itid);
+                        alFgruppe.Add(intFeldgruppe);
+                        alTabelle.Add(intTabelle);
                     }
                     else
                     {
                         for (int i = 0; i < alFgruppe.Count; i++)
 			            {
-                            if (ifid == int.Parse(alFgruppe[i].ToString()))
+                            if (intFeldgruppe == int.Parse(alFgruppe[i].ToString()))
 	                        {
-		                        bdfinden = false;
+		                        neueFeldgruppe = false;
 	                        }
 			            }
                         for (int j = 0; j < alTabelle.Count; j++)
 			            {
-                            if (itid == int.Parse(alTabelle[j].ToString()))
+                            if (intTabelle == int.Parse(alTabelle[j].ToString()))
 	                        {
-		                        bfinden = false;
+		                        neueTabelle = false;
 	                        }
 			            }
-                        if (bfinden)
+                        if (neueTabelle)
                         {
-                            alTabelle.Add(itid);
+                            alTabelle.Add(intTabelle);
                         }
-                        if (bdfinden)
+                        if (neueFeldgruppe)
                         {
-                            alFgruppe.Add(ifid);
+                            alFgruppe.Add(intFeldgruppe);
                         }
 
-                        // The found flags are reset per record so that the next record is checked
+                        // The new-id flags are reset per record so that the next record is checked
                         // fresh.
-                        bfinden = true;
-                        bdfinden = true;
+                        neueTabelle = true;
+                        neueFeldgruppe = true;
                     }
                 }
                 if (strSoftware == "LODAS")
                 {
                     // Example: table ids 0, 5, 5, 8 give the list {0, 5, 8}, three entries, minus
                     // one for 0, so 2 tables.
-                    return (alTabelle.Count - intbNull);
+                    return (alTabelle.Count - intTabelleNull);
                 }
                 else
                 {
-                    return (alFgruppe.Count - intfNull);
+                    return (alFgruppe.Count - intFeldgruppeNull);
                 }
             }
             catch (XmlException xmlexc)
