@@ -169,8 +169,8 @@ namespace LexwareTool
                 // Set to true after a run of ID 11 messages is flushed at its end, so the
                 // change-of-field branch does not write that text again; the next flag does the
                 // same for ID 12.
-                bool boAusgabeNullwerte = false;
-                bool boAusgabeDefaultwerte = false;
+                bool boHinweisAusgabe = false;
+                bool boWarnungAusgabe = false;
 
                 // Accumulated group text for IDs 11 and 12. Both cases share it and strVariable,
                 // which holds the field key of the group being built.
@@ -275,7 +275,7 @@ namespace LexwareTool
                                 {
                                     if (!string.IsNullOrEmpty(benutzerMeldung))
                                     {
-                                        if (!boAusgabeNullwerte)
+                                        if (!boHinweisAusgabe)
                                         {
                                             m_logdatei.WriteLine(meldung.dtZeitpunkt + " " + meldung.strTyp + benutzerMeldung);
 
@@ -302,12 +302,12 @@ namespace LexwareTool
                                         "*********************************************************************************************************************************");
                                     m_benutzerdatei.WriteLine(meldung.strTyp);
                                     benutzerAufbereitung(benutzerMeldung);
-                                    boAusgabeNullwerte = true;
+                                    boHinweisAusgabe = true;
                                     benutzerMeldung = "";
                                 }
                                 else
                                 {
-                                    boAusgabeNullwerte = false;
+                                    boHinweisAusgabe = false;
                                 }
                                 break;
                             }
@@ -323,7 +323,7 @@ namespace LexwareTool
                                 {
                                     if (!string.IsNullOrEmpty(benutzerMeldung))
                                     {
-                                        if (!boAusgabeDefaultwerte)
+                                        if (!boWarnungAusgabe)
                                         {
                                             m_logdatei.WriteLine(meldung.dtZeitpunkt + " " + meldung.strTyp + benutzerMeldung);
 
@@ -346,11 +346,11 @@ namespace LexwareTool
                                     m_benutzerdatei.WriteLine(meldung.strTyp);
                                     benutzerAufbereitung(benutzerMeldung);
                                     benutzerMeldung = "";
-                                    boAusgabeDefaultwerte = true;
+                                    boWarnungAusgabe = true;
                                 }
                                 else
                                 {
-                                    boAusgabeDefaultwerte = false;
+                                    boWarnungAusgabe = false;
                                 }
                                 break;
                             }
